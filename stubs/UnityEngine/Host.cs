@@ -549,6 +549,13 @@ namespace UnityEngine
                 if (!c.owner || !c.owner.gameObject.activeInHierarchy) { c.done = true; continue; }
                 if (Ready(c)) Advance(c);
             }
+            // A coroutine waiting on one that just ended goes on in the same frame.
+            for (bool more = true; more;)
+            {
+                more = false;
+                foreach (Coroutine c in routines.ToArray())
+                    if (!c.done && c.wait is Coroutine w && w.done && c.owner) { Advance(c); more = true; }
+            }
             routines.RemoveAll(c => c.done);
         }
 
