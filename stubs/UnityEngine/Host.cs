@@ -119,6 +119,7 @@ namespace UnityEngine
             while (fixedDue + Time.fixedDeltaTime <= Time.now + 1e-7)
             {
                 fixedDue += Time.fixedDeltaTime;
+                Time.fixedTime = (float)fixedDue;
                 Time.deltaTime = Time.fixedDeltaTime;
                 Call("FixedUpdate");
                 Physics.Step(Live());

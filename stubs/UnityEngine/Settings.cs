@@ -21,11 +21,13 @@ namespace UnityEngine
         public static float realtimeSinceStartup { get { return (float)unscaled; } }
         public static float timeScale { get { return scale; } set { scale = value; } }
         public static float fixedDeltaTime { get; set; } = 0.02f;
+        /// <summary>The time of the last fixed step.</summary>
+        public static float fixedTime { get; internal set; }
         public static int frameCount { get; internal set; }
 
         internal static void Reset()
         {
-            now = unscaled = 0; scale = 1f; fixedDeltaTime = 0.02f; frameCount = 0;
+            now = unscaled = 0; scale = 1f; fixedDeltaTime = 0.02f; fixedTime = 0f; frameCount = 0;
             deltaTime = unscaledDeltaTime = 0f;
         }
     }
