@@ -35,6 +35,7 @@ public static class Program
 
         Scenes.Register();
         Host.Load("logo");
+        Report();
         Stopwatch clock = Stopwatch.StartNew();
         for (long frame = 1; !Host.QuitRequested && !(ended && lines.IsEmpty); frame++)
         {
@@ -76,6 +77,7 @@ public static class Program
         foreach (GameObject go in Host.Live())
         {
             Watch(go, go.activeSelf ? "shown" : "hidden", false);
+            if (!go.activeInHierarchy) continue;
             foreach (Text t in go.GetComponents<Text>()) Watch(t, "text " + t.text, !string.IsNullOrEmpty(t.text));
             foreach (Selectable s in go.GetComponents<Selectable>()) Watch(s, s.interactable ? "on" : "off", !s.interactable);
         }

@@ -69,12 +69,12 @@ public static class Scenes
         return loader;
     }
 
-    /// <summary>Build index 0. The persistent managers come alive here, before the title.</summary>
+    /// <summary>Build index 0. StaticDataManager, FPSlimiter and DataManager live on from here.</summary>
     public static void Logo()
     {
         Add<StaticDataManager>("StaticDataManager");
         Add<FPSlimiter>("FPSlimiter");
-        Managers();
+        Host.Fill(Add<DataManager>("DataManager"));
         GameObject logo = Obj("Logo");
         logo.AddComponent<AudioSource>().Play();
         logo.AddComponent<LogoHandler>();

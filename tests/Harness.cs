@@ -27,11 +27,14 @@ public abstract class GameTest : IDisposable
         Directory.Delete(data, true);
     }
 
-    /// <summary>Boots as the game does (the logo scene's persistent managers), then loads a scene
-    /// the test builds; its objects wake together, as a loaded scene's do.</summary>
+    /// <summary>Boots as the game does: the logo, then the title (whose ManagerLoader makes
+    /// DataManager and the Steam managers), then a scene the test builds; its objects wake
+    /// together, as a loaded scene's do.</summary>
     protected static void Boot(string scene, int buildIndex, Action build)
     {
         Host.Load("logo");
+        Host.Step();
+        Host.Load("title");
         Host.Step();
         Host.Register(scene, buildIndex, build);
         Host.Load(scene);
