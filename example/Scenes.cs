@@ -175,6 +175,8 @@ public static class Scenes
         twitch.fivetoTen = Add<Toggle>("5-10 min", t);
         twitch.tentoFifteen = Add<Toggle>("10-15 min", t);
         Button("Back", t, twitch.Back);
+        twitch.channel.interactable = twitch.auth.interactable = twitch.connect.interactable = false;
+        twitch.fivetoTen.interactable = twitch.tentoFifteen.interactable = false;
         twitch.twitchStarter = Obj("Twitch Chat", t);
         UniTwitchEngine.PT_TwitchChat chat = twitch.twitchStarter.AddComponent<UniTwitchEngine.PT_TwitchChat>();
         chat.enabled = false;
