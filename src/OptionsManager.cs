@@ -277,8 +277,8 @@ public class OptionsManager : MonoBehaviour
         mainCam.GetComponent<PostProcessingBehaviour>().profile.colorGrading.settings = col;
 
        var col3 = renderCam.GetComponent<PostProcessingBehaviour>().profile.colorGrading.settings;
-        col.colorWheels.linear.gamma.a = gammaSlider.value;
-        renderCam.GetComponent<PostProcessingBehaviour>().profile.colorGrading.settings = col;
+        col3.colorWheels.linear.gamma.a = gammaSlider.value;
+        renderCam.GetComponent<PostProcessingBehaviour>().profile.colorGrading.settings = col3;
 
 
         var col2 = profileMenu.colorGrading.settings;

@@ -143,6 +143,14 @@ namespace Steamworks
             return pchKey == "name" ? pchName : "";
         }
 
+        /// <summary>Clears every stat (and every achievement too, if asked): a fresh account.</summary>
+        public static bool ResetAllStats(bool bAchievementsToo)
+        {
+            stats.Clear();
+            if (bAchievementsToo) { achieved.Clear(); setSinceStore.Clear(); }
+            return true;
+        }
+
         public static bool StoreStats()
         {
             SteamAPI.Queue(new UserStatsStored_t { m_nGameID = GameId, m_eResult = EResult.k_EResultOK });
