@@ -17,9 +17,10 @@ public abstract class TitleTest : GameTest
         Host.Load("logo"); Host.Step(); Host.Load("title"); Host.Step();
         return Find<MainMenuNav>();
     }
+    protected static QuickSaveSettings Aes => new QuickSaveSettings { SecurityMode = SecurityMode.Aes, Password = "<SAVE_PASSWORD>" };
     protected static void Save(string root, params object[] kv)
     {
-        QuickSaveWriter w = QuickSaveWriter.Create(root, new QuickSaveSettings { SecurityMode = SecurityMode.Aes, Password = "<SAVE_PASSWORD>" });
+        QuickSaveWriter w = QuickSaveWriter.Create(root, Aes);
         for (int i = 0; i < kv.Length; i += 2) w.Write((string)kv[i], kv[i + 1]);
         w.Commit();
     }

@@ -142,6 +142,8 @@ public static class MainLevel
         om.gammaSlider = Add<Slider>("Gamma", ui.inGameOptionSettings);
         om.gammaSlider.minValue = -1f;
         Host.Fill(om);
+        foreach (string q in new[] { "Very Low", "Low", "Medium", "High", "Very High", "Ultra" }) om.qualitySettings.options.Add(new Dropdown.OptionData(q));
+        foreach (string q in new[] { "Low", "Medium", "High" }) om.shaderQuality.options.Add(new Dropdown.OptionData(q));
         ui.playerDeath = Obj("Death", canvas, false);
         ui.navIcon = Obj("Nav Icon", canvas, false);
         ui.tablet = Obj("Tablet Icon", canvas, false);

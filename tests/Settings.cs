@@ -75,4 +75,38 @@ public class Settings : TitleTest
         Assert.Equal(0.4f, File().volumeSetting);
         Clean();
     }
+
+    [Fact] // job 7
+    public void InGameOptionsFromThePauseMenu()
+    {
+        Boot("main", 3, MainLevel.Build); Host.Run(1, 0.1f);
+        InGameUiHandler ui = InGameUiHandler.Ins;
+        InGameOptionsManager o = ui.inGameOptionSettings.GetComponent<InGameOptionsManager>();
+        MFPP.Player p = MainLevel.player.GetComponent<MFPP.Player>();
+        Host.Press(KeyCode.Escape); Host.Step();
+        Click("Options");
+        Assert.True(ui.inGameOptionSettings.activeSelf && !ui.optionsPanel.activeSelf && o.vSyncToggle.isOn && o.soundVolumeSlider.value == 1);
+        o.fullScreenToggle.isOn = o.vSyncToggle.isOn = o.aaToggle.isOn = o.bloomToggle.isOn = o.screenSpaceReflectionToggle.isOn = false;
+        PostProcessingProfile cam = o.mainCam.GetComponent<PostProcessingBehaviour>().profile;
+        foreach (PostProcessingProfile pr in new[] { cam, o.profileGame })
+            Assert.False(pr.antialiasing.enabled || pr.bloom.enabled || pr.screenSpaceReflection.enabled);
+        Assert.True(Screen.fullScreenMode == FullScreenMode.Windowed && QualitySettings.vSyncCount == 0);
+        o.resolutionDropdown.value = 1; o.qualitySettings.value = 5; o.shaderQuality.value = 1;
+        Assert.Equal((1600, 5, GraphicsTier.Tier2), (Screen.width, QualitySettings.GetQualityLevel(), Graphics.activeTier));
+        o.gammaSlider.value = -0.4f; o.soundVolumeSlider.value = 0.2f;
+        Assert.Equal((-0.4f, -0.4f, -0.4f, 0.2f), (cam.colorGrading.settings.colorWheels.linear.gamma.a, o.profileMenu.colorGrading.settings.colorWheels.linear.gamma.a, o.profileGame.colorGrading.settings.colorWheels.linear.gamma.a, AudioListener.volume));
+        o.invertX.isOn = true; o.lookSensitivity.value = 4;
+        o.applyButton.onClick.Invoke();
+        Assert.True(ui.optionsPanel.activeSelf && !ui.inGameOptionSettings.activeSelf);
+        Assert.Equal((-4f, 4f), (p.Controls.MouseSensitivityX, p.Controls.MouseSensitivityY));
+        SavedSettings s = File();
+        Assert.True(!s.vSync && !s.bloom && s.xval && s.mSens == 4 && s.volumeSetting == 0.2f && s.resolutionIndex == 1);
+        Click("Options");
+        o.invertY.isOn = true; o.invertX.isOn = false; o.lookSensitivity.value = 8;
+        p.Controls.MouseSensitivityX = p.Controls.MouseSensitivityY = 1;
+        o.cancel.onClick.Invoke();
+        Assert.True(ui.optionsPanel.activeSelf && !ui.inGameOptionSettings.activeSelf && !StaticDataManager.Ins.yval && StaticDataManager.Ins.mSense == 4);
+        Assert.Equal((-4f, 4f), (p.Controls.MouseSensitivityX, p.Controls.MouseSensitivityY));
+        Clean();
+    }
 }
