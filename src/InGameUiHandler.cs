@@ -83,8 +83,7 @@ public class InGameUiHandler : MonoBehaviour
     }
     /// <summary>
     /// true fades to black over about 1 s and then lowers the volume to 0 over 1 s. false clears
-    /// over about 5 s (rate 0.2 per second) and then raises the volume to 1 over 1 s, not to the
-    /// saved volume.
+    /// over about 5 s (rate 0.2 per second) and then raises the volume to the saved volume over 1 s.
     /// </summary>
     System.Collections.IEnumerator Fader(bool fadetype)
     {
@@ -132,7 +131,7 @@ public class InGameUiHandler : MonoBehaviour
             while (elapsedTime < 1.0f)
             {
                 elapsedTime += Time.deltaTime;
-                AudioListener.volume = Mathf.Lerp(0.0f, 1.0f, elapsedTime / 1.0f);
+                AudioListener.volume = Mathf.Lerp(0.0f, DataManager.Ins.curVol, elapsedTime / 1.0f);
                 yield return null;
             }
         }

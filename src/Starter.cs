@@ -51,8 +51,6 @@ public class Starter : MonoBehaviour {
     void LoadStart()
     {
         InGameUiHandler.Ins.CamFade(false);
-        // The offset includes the current local height, so a door starting at y 1 moves up 3.5
-        // rather than 2.5.
-        TutDoor.transform.Translate(new Vector3(0.0f, TutDoor.transform.localPosition.y + 2.5f, 0.0f));
+        TutDoor.transform.Translate(new Vector3(0.0f, 2.5f, 0.0f));
     }
 }

@@ -87,13 +87,15 @@ namespace UnityEngine
             List<Collider> all = new List<Collider>();
             foreach (GameObject go in live) foreach (Collider c in go.GetComponents<Collider>()) if (c.Live) all.Add(c);
             HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
+            // Each box once per step: working them out per pair made big scenes slow.
+            List<Bounds> box = all.ConvertAll(c => c.bounds);
             for (int i = 0; i < all.Count; i++)
                 for (int j = i + 1; j < all.Count; j++)
                 {
                     Collider a = all[i], b = all[j];
                     if (!a.isTrigger && !b.isTrigger) continue;
                     if (a.transform.root == b.transform.root) continue;
-                    if (a.bounds.Intersects(b.bounds)) now.Add(a.id < b.id ? (a, b) : (b, a));
+                    if (box[i].Intersects(box[j])) now.Add(a.id < b.id ? (a, b) : (b, a));
                 }
             foreach ((Collider a, Collider b) in new List<(Collider, Collider)>(touching))
                 if (!now.Contains((a, b)))
