@@ -312,12 +312,14 @@ public class InGameUiHandler : MonoBehaviour
         CamLock();
         Time.timeScale = 1.0f;
         settings.SecurityMode = CI.QuickSave.SecurityMode.Aes;
-        settings.Password = "QUICKSAVE_PASSWORD";
+        settings.Password = "<SAVE_PASSWORD>";
 
         CI.QuickSave.QuickSaveWriter.Create("twitch", settings)
         .Write("twitchauth", DataManager.Ins.twitchauth)
         .Write("twitchchannel", DataManager.Ins.twitchchannel)
         .Write("twitchname", DataManager.Ins.twitchname)
+        .Write("connected", DataManager.Ins.connected)
+        .Write("twitchinton", DataManager.Ins.twitchintOn)
         .Commit();
 
         DataManager.Ins.Death();

@@ -487,6 +487,7 @@ public class MonsterChase : MonoBehaviour {
             if(PlayerBehavior.Ins.dist <= 8)
             {
                 hideProximity = true;
+                canHideCheck = true;
                 hideMove = collide.transform;
             }
         }
@@ -495,6 +496,7 @@ public class MonsterChase : MonoBehaviour {
             if (PlayerBehavior.Ins.dist <= 8)
             {
                 hideProximity = true;
+                canHideCheck = true;
                 hideMove = collide.transform;
             }
         }
@@ -505,6 +507,7 @@ public class MonsterChase : MonoBehaviour {
         if (collide.gameObject.name == "HideAnimNode" && collide.gameObject.tag == "monsterOnly")
         {
             hideProximity = false;
+            canHideCheck = false;
             hideMove = null;
             // hideAch makes this record happen at most once: the player stayed hidden while the
             // creature passed nearby.
@@ -524,6 +527,7 @@ public class MonsterChase : MonoBehaviour {
         if (collide.gameObject.name == "HideAnimNode1" && collide.gameObject.tag == "monsterOnly")
         {
             hideProximity = false;
+            canHideCheck = false;
             hideMove = null;
             if (!hideAch)
             {

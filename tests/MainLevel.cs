@@ -35,6 +35,13 @@ public static class MainLevel
         return go;
     }
 
+    static GameObject Volume(string name, string tag = "Untagged")
+    {
+        GameObject go = Thing(name, tag, null, 0);
+        go.GetComponent<BoxCollider>().isTrigger = true;
+        return go;
+    }
+
     static T[] Many<T>(int n, System.Func<int, T> make)
     {
         T[] a = new T[n];
@@ -314,6 +321,13 @@ public static class MainLevel
         kc.inGameParts = Many(6, i => Thing("PU_keyCard_" + new[] { "Amada", "Shurin", "Count", "End", "Ark" }[i % 5], "Untagged", null, 0));
         kc.inGameParts[5].name = "PU_KeyCard_Wilrem";
         kc.inGameBase = Thing("PU_KeyCard_Frame");
+
+        // Data ports; trigger volumes: hiding, the creature's hide node, the lift, the level's end, nav checks
+        for (int i = 1; i <= 11; i++) Thing("DP_" + i, "DataPort");
+        GameObject hideIn = Volume("HideInside");
+        hideIn.transform.position = hs.Doors[0].transform.position - new Vector3(0, 0, 1.5f);
+        Volume("HideAnimNode", "monsterOnly").transform.position = hideIn.transform.position - new Vector3(0, 0, 5);
+        foreach (string n in new[] { "ElevatorTrigger", "LevelEnd", "NavCheck1", "NavCheck2", "NavCheck3" }) Volume(n);
 
         // Last: its Start loads the save into everything above
         Add<LoadData>("LoadData").saveLoad = saveObj;
