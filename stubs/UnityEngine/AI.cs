@@ -15,11 +15,8 @@ namespace UnityEngine.AI
     {
         public Vector3 destination;
         public float speed = 3.5f;
-        public float stoppingDistance;
         public bool isStopped;
         public Vector3 velocity;
-
-        public float remainingDistance { get { return Vector3.Distance(transform.position, destination); } }
 
         /// <summary>Moves straight toward the destination at speed, unless stopped.</summary>
         internal override void EngineUpdate()

@@ -526,7 +526,7 @@ namespace UnityEngine
             object current = c.routine.Current;
             c.wait = current;
             if (current is WaitForSeconds w) c.until = Time.now + w.seconds;
-            else if (current is IEnumerator nested && !(current is CustomYieldInstruction))
+            else if (current is IEnumerator nested)
                 c.wait = c.child = StartCoroutine(c.owner, nested, null);
         }
 
@@ -537,7 +537,6 @@ namespace UnityEngine
                 case WaitForSeconds _: return Time.now >= c.until - 1e-9;
                 case Coroutine other: return other.done;
                 case AsyncOperation op: return op.isDone;
-                case CustomYieldInstruction y: return !y.keepWaiting;
                 default: return Time.frameCount > c.frame;
             }
         }

@@ -17,8 +17,6 @@ namespace UnityEngine
         public static float time { get { return (float)now; } }
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
-        public static float unscaledTime { get { return (float)unscaled; } }
-        public static float realtimeSinceStartup { get { return (float)unscaled; } }
         public static float timeScale { get { return scale; } set { scale = value; } }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         /// <summary>The time of the last fixed step.</summary>
@@ -66,8 +64,6 @@ namespace UnityEngine
 
         public static string inputString { get { return typed; } }
         public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out float v) ? v : 0f; }
-        public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
-        public static Vector3 mousePosition { get { return Vector3.zero; } }
 
         internal static void NextFrame()
         {
@@ -248,7 +244,6 @@ namespace UnityEngine.SceneManagement
 
         public string name { get; }
         public int buildIndex { get; }
-        public bool isLoaded { get { return valid; } }
 
         /// <summary>False for a prefab, an object in no loaded scene.</summary>
         public bool IsValid() { return valid; }
