@@ -313,7 +313,7 @@ public class InGameUiHandler : MonoBehaviour
         CamLock();
         Time.timeScale = 1.0f;
         settings.SecurityMode = CI.QuickSave.SecurityMode.Aes;
-        settings.Password = "QUICKSAVE_PASSWORD";
+        settings.Password = "<SAVE_PASSWORD>";
 
         CI.QuickSave.QuickSaveWriter.Create("twitch", settings)
         .Write("twitchauth", DataManager.Ins.twitchauth)

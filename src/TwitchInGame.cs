@@ -621,7 +621,7 @@ public class TwitchInGame : MonoBehaviour
                     PlayerBehavior.Ins.GetComponent<MFPP.Player>().pauseChar = true;
                     CamManager.Ins.jumpturn = true;
                     AudioManager.Ins.PlaySound(15, 19, 2, false);
-                    PlayerBehavior.Ins.GetComponent<MFPP.Player>().DoReset(0, transform.rotation.y + 180);
+                    PlayerBehavior.Ins.GetComponent<MFPP.Player>().DoReset(0, PlayerBehavior.Ins.transform.eulerAngles.y + 180);
                     yield return new WaitForSeconds(0.7f);
                     PlayerBehavior.Ins.GetComponent<MFPP.Player>().pauseChar = false; break;
                 case 4:
@@ -637,7 +637,7 @@ public class TwitchInGame : MonoBehaviour
                     PlayerBehavior.Ins.GetComponent<MFPP.Player>().pauseChar = true;
                     CamManager.Ins.jumpturn = true;
                     AudioManager.Ins.PlaySound(15, 19, 2, false);
-                    PlayerBehavior.Ins.GetComponent<MFPP.Player>().DoReset(0, transform.rotation.y + 180);
+                    PlayerBehavior.Ins.GetComponent<MFPP.Player>().DoReset(0, PlayerBehavior.Ins.transform.eulerAngles.y + 180);
                     yield return new WaitForSeconds(0.7f);
                     PlayerBehavior.Ins.GetComponent<MFPP.Player>().pauseChar = false;
                     break;

@@ -89,10 +89,10 @@ public class twitchIntegrate : MonoBehaviour
         DataManager.Ins.twitchname = channel.text;
         DataManager.Ins.twitchchannel = channel.text;
         DataManager.Ins.twitchauth = auth.text;
-        // The login is written AES-encrypted with the fixed password, and loading must use the
-        // same settings. twitchname is saved from the channel value.
+        // The login is written AES-encrypted with the password every save uses, as the title and
+        // SaveGame read it. twitchname is saved from the channel value.
         settings.SecurityMode = SecurityMode.Aes;
-        settings.Password = "SAVE_PASSWORD_PLACEHOLDER";
+        settings.Password = "<SAVE_PASSWORD>";
         QuickSaveWriter.Create("twitch", settings)
             .Write("twitchauth", DataManager.Ins.twitchauth)
             .Write("twitchchannel", DataManager.Ins.twitchchannel)
