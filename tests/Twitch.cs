@@ -9,6 +9,9 @@ using UnityEngine;
 using UnityEngine.UI;
 using UniTwitchEngine;
 using Xunit;
+using static Scenes;
+using Object = UnityEngine.Object;
+using Random = UnityEngine.Random;
 
 public class Twitch : GameTest
 {
@@ -19,33 +22,58 @@ public class Twitch : GameTest
     readonly PT_TwitchChat.OnMessage onMessage;
     public Twitch() { server.Start(); onMessage = (u, m) => heard.Add(u.chatName + ":" + m); PT_TwitchChat.ON_MESSAGE += onMessage; }
     public override void Dispose() { PT_TwitchChat.ON_MESSAGE -= onMessage; foreach (Viewer v in viewers) v.tcp.Close(); server.Stop(); base.Dispose(); }
-    static void Until(Func<bool> done) { DateTime end = DateTime.Now.AddSeconds(5); while (!done()) { Assert.True(DateTime.Now < end, "timed out"); Host.Step(); Thread.Sleep(5); } }
+    // Network waits: frames of no time until done, for at most 5 s.
+    static void Until(Func<bool> done) { DateTime end = DateTime.Now.AddSeconds(5); while (!done()) { Assert.True(DateTime.Now < end, "timed out"); Host.Step(0); Thread.Sleep(5); } }
+    // The next Random.Range(min, max) gives want.
+    static void Seed(int min, int max, int want) { int s = 0; do Random.InitState(++s); while (Random.Range(min, max) != want); Random.InitState(s); }
     static void Click(string name) { GameObject.Find(name).GetComponent<Button>().onClick.Invoke(); }
-    static bool Got(Viewer v, string s) { lock (v.got) return v.got.Exists(l => l.EndsWith(s)); }
+    static bool Got(Viewer v, string s) { lock (v.got) return v.got.Exists(l => l.Contains(s)); }
     static void Say(Viewer v, params string[] texts) { foreach (string t in texts) v.w.WriteLine("PRIVMSG #chan :" + t); }
     Viewer Join(string nick)
     {
         Viewer v = new Viewer { tcp = new TcpClient("127.0.0.1", server.Port) };
         viewers.Add(v);
-        NetworkStream s = v.tcp.GetStream();
-        StreamReader r = new StreamReader(s);
+        StreamReader r = new StreamReader(v.tcp.GetStream());
         new Thread(() => { try { string l; while ((l = r.ReadLine()) != null) lock (v.got) v.got.Add(l); } catch (Exception) { } }) { IsBackground = true }.Start();
-        v.w = new StreamWriter(s) { NewLine = "\r\n", AutoFlush = true };
+        v.w = new StreamWriter(v.tcp.GetStream()) { NewLine = "\r\n", AutoFlush = true };
         v.w.WriteLine("PASS oauth:v\r\nNICK " + nick + "\r\nJOIN #chan");
         Until(() => Got(v, "End of /NAMES list"));
         return v;
     }
     PT_TwitchChat Point(PT_TwitchChat chat) { chat.host = "127.0.0.1"; chat.port = server.Port; return chat; }
-    // The title with its Twitch panel opened.
     twitchIntegrate Title(Action before = null)
     {
         Host.Load("logo"); Host.Step(); Host.Load("title"); Host.Step();
         before?.Invoke();
         Click("Twitch"); Host.Step();
-        twitchIntegrate t = UnityEngine.Object.FindObjectOfType<twitchIntegrate>();
-        Point(t.twitchStarter.GetComponent<PT_TwitchChat>());
+        twitchIntegrate t = Object.FindObjectOfType<twitchIntegrate>();
+        Point(chat = t.twitchStarter.GetComponent<PT_TwitchChat>());
         return t;
     }
+    // Switched on, filled in and connecting on the title, with a viewer in the channel.
+    Viewer SetUp()
+    {
+        twitchIntegrate t = Title();
+        t.onorOff.isOn = true; t.channel.text = "Chan"; t.auth.text = "tok";
+        Viewer v = Join("a");
+        Click("Connect");
+        return v;
+    }
+    // Then the main level connected with that timing.
+    Viewer Level(float timing)
+    {
+        Viewer v = SetUp();
+        StaticDataManager.Ins.twitchTimerValue = timing;
+        Host.Register("main", 3, MainLevel.Build); Host.Load("main");
+        Time.fixedDeltaTime = 1;
+        Point(chat = MainLevel.chat);
+        tig = MainLevel.starter.GetComponent<TwitchInGame>();
+        Until(() => chat.info.text == "Connected to #chan");
+        Heard(v);
+        return v;
+    }
+    TwitchInGame tig; PT_TwitchChat chat;
+    void Heard(Viewer v) { Until(() => { Say(v, "hi"); return heard.Count > 0; }); }
     static bool Usable(twitchIntegrate t) { return t.channel.interactable && t.auth.interactable && t.connect.interactable && t.fivetoTen.interactable && t.tentoFifteen.interactable; }
 
     [Fact] // job 1: setup on the title
@@ -70,9 +98,7 @@ public class Twitch : GameTest
         Assert.Equal(("Chan", "Chan", "tok2"), (DataManager.Ins.twitchname, DataManager.Ins.twitchchannel, DataManager.Ins.twitchauth));
         QuickSaveReader r = QuickSaveReader.Create("twitch", new QuickSaveSettings { SecurityMode = SecurityMode.Aes, Password = "<SAVE_PASSWORD>" });
         Assert.Equal(("tok2", "Chan", "Chan", true), (r.Read<string>("twitchauth"), r.Read<string>("twitchchannel"), r.Read<string>("twitchname"), r.Read<bool>("twitchinton")));
-        PT_TwitchChat chat = t.twitchStarter.GetComponent<PT_TwitchChat>();
-        Assert.True(chat.enabled);
-        Assert.StartsWith("Connecting to #chan", chat.info.text);
+        Assert.True(chat.enabled && chat.info.text == "Connecting to #chan...");
         Click("Back");
         Assert.Null(chat.info.text);
         Assert.False(t.gameObject.activeSelf || t.onorOff.isOn || Usable(t) || DataManager.Ins.twitchintOn || StaticDataManager.Ins.twitchConnected);
@@ -82,22 +108,16 @@ public class Twitch : GameTest
     [Fact] // job 2: connection, a refused one, and the title reading the settings back
     public void Connection()
     {
-        twitchIntegrate t = Title();
-        t.onorOff.isOn = true; t.channel.text = "Chan"; t.auth.text = "tok";
-        Viewer v = Join("viewer");
-        Click("Connect");
-        PT_TwitchChat chat = t.twitchStarter.GetComponent<PT_TwitchChat>();
+        Viewer v = SetUp();
         Until(() => DataManager.Ins.connected);
         Assert.Equal("Connected to #chan", chat.info.text);
         Until(() => SteamUserStats.GetAchievement("TS_INTERFACE", out bool a) && a);
-        Say(v, "hello");
-        Until(() => heard.Contains("viewer:hello"));
+        Heard(v);
         server.Stop();
         Click("Connect");
         Until(() => chat.info.text.StartsWith("Could not connect"));
         Assert.False(DataManager.Ins.connected);
-        DataManager.Ins.twitchauth = DataManager.Ins.twitchchannel = DataManager.Ins.twitchname = null;
-        DataManager.Ins.twitchintOn = false;
+        DataManager.Ins.twitchauth = DataManager.Ins.twitchchannel = DataManager.Ins.twitchname = null; DataManager.Ins.twitchintOn = false;
         Host.Load("title"); Host.Step();
         Assert.Equal(("tok", "Chan", "Chan", true), (DataManager.Ins.twitchauth, DataManager.Ins.twitchchannel, DataManager.Ins.twitchname, DataManager.Ins.twitchintOn));
         Clean();
@@ -106,47 +126,44 @@ public class Twitch : GameTest
     [Fact] // job 4: chat commands on the sample grid
     public void Commands()
     {
-        PT_SampleCommand cmd = null; PT_SampleGameplay g = null; PT_TwitchChat chat = null;
+        PT_SampleCommand cmd = null; PT_SampleGameplay g = null;
         Boot("grid", 8, () =>
         {
-            chat = Point(Scenes.Add<PT_TwitchChat>("Chat"));
-            chat.info = Scenes.Add<Text>("Status");
+            chat = Point(Add<PT_TwitchChat>("Chat"));
+            chat.info = Add<Text>("Status");
             cmd = chat.gameObject.AddComponent<PT_SampleCommand>();
-            foreach ((string c, CommandAction a) in new[] { ("me.help", CommandAction.Help), ("me.join", CommandAction.Join), ("me.move.right", CommandAction.Move), ("me.move.up", CommandAction.Move) })
-                cmd.chatCommands.Add(new ChatCommand { command = c, commandAction = a });
-            g = Scenes.Add<PT_SampleGameplay>("Grid");
+            string[] names = { "me.help", "me.join", "me.move.right", "me.move.up" };
+            for (int i = 0; i < 4; i++) cmd.chatCommands.Add(new ChatCommand { command = names[i], commandAction = (CommandAction)Math.Min(i, 2) });
+            g = Add<PT_SampleGameplay>("Grid");
             g.gridWidth = 2; g.playerSpeed = 1; g.occupiedColor = Color.red; g.unoccupiedColor = Color.white;
             g.gridItems = new PT_GridItem[4];
             for (int i = 0; i < 4; i++)
             {
-                g.gridItems[i] = Scenes.Add<PT_GridItem>("Tile" + i);
+                g.gridItems[i] = Add<PT_GridItem>("Tile" + i);
                 g.gridItems[i].transform.position = new Vector3(i % 2, 0, i / 2);
-                Scenes.Add<MeshRenderer>("Mesh", g.gridItems[i].gameObject);
+                Add<MeshRenderer>("Mesh", g.gridItems[i].gameObject);
             }
             GameObject p = Host.Prefab("Player");
-            Scenes.Add<Text>("Name", p); Scenes.Add<Image>("Picture", p);
+            Add<Text>("Name", p); Add<Image>("Picture", p);
             g.playerPrefab = p.AddComponent<PT_GridPlayer>();
         });
         Host.Step();
         DataManager.Ins.twitchname = DataManager.Ins.twitchchannel = "chan";
         chat.ManualCheck();
         Viewer a = Join("a"), b = Join("b");
-        Until(() => DataManager.Ins.connected);
-        Thread.Sleep(100);
+        Heard(a);
         Say(a, "me.join", "me.join", "me.help");
         Until(() => Got(a, ":@a Request - me.help, me.join, me.move.(direction)"));
         Say(b, "me.join", "Me.join");
         Until(() => heard.Contains("b:Me.join"));
-        PT_GridPlayer[] players = UnityEngine.Object.FindObjectsOfType<PT_GridPlayer>();
+        PT_GridPlayer[] players = Object.FindObjectsOfType<PT_GridPlayer>();
         Assert.Equal(2, players.Length);
         PT_GridPlayer pa = Array.Find(players, p => p.user.chatName == "a");
         Assert.Equal(("a", g.gridItems[0]), (pa.usernameText.text, pa.curTile));
         Say(a, "me.move.right", "me.move.up");
         Until(() => heard.Contains("a:me.move.up"));
-        Assert.Equal(g.gridItems[2], pa.curTile);
-        Assert.False(g.gridItems[0].occupied);
-        Assert.Equal(Color.red, g.gridItems[2].GetComponentInChildren<MeshRenderer>().material.color);
-        Assert.Equal(Color.white, g.gridItems[0].GetComponentInChildren<MeshRenderer>().material.color);
+        Assert.True(pa.curTile == g.gridItems[2] && g.gridItems[2].occupied && !g.gridItems[0].occupied);
+        Assert.Equal((Color.red, Color.white), (g.gridItems[2].GetComponentInChildren<MeshRenderer>().material.color, g.gridItems[0].GetComponentInChildren<MeshRenderer>().material.color));
         Host.Run(0.5f, 0.1f);
         Assert.InRange(pa.transform.position.z, 0.4f, 0.7f);
         Host.Run(1, 0.1f);
@@ -155,6 +172,118 @@ public class Twitch : GameTest
         Say(b, "me.move.up");
         Until(() => heard.Contains("b:me.move.up"));
         Assert.Equal(g.gridItems[1], Array.Find(players, p => p.user.chatName == "b").curTile);
+        Clean();
+    }
+
+    [Fact] // job 3: a poll from the stored timing, its vote rules, the next poll, a death announced
+    public void Polls()
+    {
+        Viewer a = Level(300), b = Join("b"), c = Join("c"), d = Join("d");
+        Host.Run(299, 1); Seed(1, 14, 2); Host.Run(2, 1);
+        Assert.Null(chat.poll1);
+        Host.Step(1);
+        float start = Time.time;
+        Assert.Equal(("!drain", "!charge", true), (chat.poll1, chat.poll2, chat.acceptChat));
+        Until(() => Got(a, ":The Subject - Poll starting!") && Got(a, "drained to 2 minutes or fully charged? - !drain or !charge"));
+        Say(a, "!drain", "!charge"); Say(b, "!no", "!charge"); Say(c, "!charge");
+        Until(() => heard.Contains("a:!charge") && heard.Contains("b:!charge") && heard.Contains("c:!charge"));
+        Assert.Equal((1, 2), (tig.choice1, tig.choice2));
+        Host.Run(30, 1);
+        Assert.False(chat.acceptChat);
+        Say(d, "!drain");
+        Until(() => heard.Contains("d:!drain"));
+        Host.Step(1);
+        Until(() => Got(a, ":The poll is closed!") && Got(a, "re-calibrated to full time! With 2votes."));
+        Assert.True(PlayerBehavior.Ins.timerValue > 599);
+        Assert.Equal((0, 0, 0, null), (tig.choice1, tig.choice2, chat.entered.Count, chat.poll1));
+        while (!chat.acceptChat) Host.Step(1);
+        Assert.InRange(Time.time - start, 299.5f, 600.5f);
+        while (!DataManager.Ins.dying) Host.Step(1);
+        Until(() => Got(a, ":The Subject has died."));
+        Host.Run(7, 1);
+        Assert.Equal("Chan", DataManager.Ins.twitchchannel);
+        Assert.NotNull(Object.FindObjectOfType<MainMenuNav>());
+        Clean();
+    }
+
+    [Fact] // job 3 rules: questions needing the flashlight, the creature or an unearned achievement fall back; no votes is a tie
+    public void PollFallbacks()
+    {
+        Viewer v = Level(10000);
+        DataManager.Ins._ivoted = true;
+        foreach ((int n, string q) in new[] { (1, "navigation helper"), (3, "ability to look"), (5, "startle"), (7, "startle"), (8, "ability to look"), (9, "navigation helper"), (11, "vision or hearing") })
+        {
+            DataManager.Ins.casualPlay = DataManager.Ins.monsterOut = n > 7;
+            lock (v.got) v.got.Clear();
+            Seed(1, 14, n); tig.StartCoroutine("Poll"); Host.Run(33, 1);
+            Until(() => Got(v, q) && Got(v, ":The vote is a tie! The Subject is safe..."));
+        }
+        Clean();
+    }
+
+    [Theory] // job 3: each poll type's two outcomes (second command first), then what lasts wears off
+    [InlineData(1, "power will be set to 10%!", "color will change to red")]
+    [InlineData(2, "to full time!", "to 2 minutes!")]
+    [InlineData(3, "will not be charged!", "will be charged!")]
+    [InlineData(4, "speed decreased!", "Speed increased!")]
+    [InlineData(5, "not be told the subject's current location!", "knows the subject's current location!")]
+    [InlineData(6, "hearing will be compromised.", "vision will be compromised.")]
+    [InlineData(7, "Nothing will change.", "now silent.")]
+    [InlineData(8, "now slower.", "now faster.")]
+    [InlineData(9, "stay hidden.", "Revealing the monster.")]
+    [InlineData(10, "Nothing will happen.", "A random event will happen.")]
+    [InlineData(11, "Not achieved.", "Achievement granted!")]
+    [InlineData(12, "will not be launched.", "Launching Nav helper!")]
+    [InlineData(13, "remain the same.", "now be inverted!")]
+    public void PollOutcomes(int type, string second, string first)
+    {
+        Viewer v = Level(10000);
+        DataManager d = DataManager.Ins; PlayerBehavior p = PlayerBehavior.Ins; MFPP.Player mp = p.GetComponent<MFPP.Player>();
+        d._hasFlashLight = true; d.flashlightPower = 300;
+        p.transform.eulerAngles = new Vector3(0, 90, 0);
+        if (type >= 5 && type <= 9) { d.monsterOut = true; MainLevel.creature.transform.position = new Vector3(0, -100, 2000); MainLevel.creature.SetActive(true); }
+        MonsterChase m = MonsterChase.Ins;
+        AudioSource src = AudioManager.Ins.audioSources[2];
+        Light l = p.flashLight.GetComponent<Light>(); MFPP.Player.ControlSettings c = mp.Controls;
+        StaticDataManager.Ins.mSense = c.MouseSensitivityX = c.MouseSensitivityY = 3;
+        float Yaw() => Mathf.Round(p.transform.eulerAngles.y);
+        bool Vol(float x) => Array.TrueForAll(m.monsterSound, s => s.volume == x);
+        bool Shows(int side) => (type, side) switch
+        {
+            (1, 2) => d.flashlightPower == 60, (1, 1) => l.color == new Color(0.8396226f, 0.06730492f, 0.1289003f),
+            (2, 2) => p.timerValue > 580, (2, 1) => p.timerValue > 100 && p.timerValue <= 120,
+            (3, 2) => d.flashlightPower == 300, (3, 1) => d.flashlightPower == 600 && d.recharges == 1 && p.canTurnOnFlashlight && l.color == new Color(0.7058824f, 0.9268966f, 1f),
+            (4, 2) => mp.Movement.Speed == 2, (4, 1) => mp.Movement.Speed == 8, (4, 0) => mp.Movement.Speed == 5,
+            (5, 2) => m.goal != p.transform && m.speed == 3.5f, (5, 1) => m.goal == p.transform && m.speed == 5, (5, 0) => m.goal == m.oldNode && m.speed == 3.5f,
+            (6, 2) => Vol(0.2f) && src.isPlaying && src.loop && src.clip.name == "16/6", (6, 1) => Camera.main.fieldOfView == 130, (6, 0) => Camera.main.fieldOfView == 60 && Vol(1),
+            (7, 2) => Vol(1), (7, 1) => Vol(0), (7, 0) => Vol(1),
+            (8, 2) => m.speed == 2, (8, 1) => m.speed == 6, (8, 0) => m.speed == 3.5f,
+            (9, 2) => !m.pill.activeSelf, (9, 1) => m.pill.activeSelf && m.monsterShown, (9, 0) => !m.pill.activeSelf,
+            (10, 2) => Yaw() == 90 && !mp.pauseChar, (10, 1) => Yaw() == 270 && mp.pauseChar && CamManager.Ins.jumpturn, (10, 0) => Yaw() == 270 && !mp.pauseChar && !CamManager.Ins.jumpturn,
+            (11, 2) => !d._ivoted, (11, 1) => d._ivoted,
+            (12, 2) => !p.navHelper.activeSelf, (12, 1) => p.navHelper.activeSelf, (12, 0) => !p.navHelper.activeSelf,
+            (13, 2) => c.MouseSensitivityX == 3, (13, 1) => c.MouseSensitivityX == -3 && c.MouseSensitivityY == -3, (13, 0) => c.MouseSensitivityX == 3 && c.MouseSensitivityY == 3,
+            _ => true
+        };
+        foreach ((int side, string answer) in new[] { (2, second), (1, first) })
+        {
+            Seed(1, 14, type); tig.StartCoroutine("Poll"); Host.Run(2, 1);
+            Say(v, side == 1 ? chat.poll1 : chat.poll2);
+            Until(() => chat.entered.Count == 1);
+            Host.Run(30, 1);
+            if (type == 10) Seed(15, 60, 15);
+            Host.Step(1);
+            Until(() => Got(v, answer + " With 1votes."));
+            Host.Run(14.5f, 0.5f);
+            if (type == 10) { Seed(1, 8, 3); Host.Step(0.5f); }
+            Assert.True(Shows(side), "side " + side);
+            Host.Run(50, 10);
+        }
+        if (type >= 4 && type != 11)
+        {
+            Host.Run(301, 1);
+            Assert.True(Shows(0), "worn off");
+        }
         Clean();
     }
 }
