@@ -72,7 +72,8 @@ public static class Scenes
     /// <summary>Build index 0. StaticDataManager, FPSlimiter and DataManager live on from here.</summary>
     public static void Logo()
     {
-        Add<StaticDataManager>("StaticDataManager");
+        // The polls' interval as set in the inspector: 10 to 15 minutes until the streamer picks 5 to 10.
+        Add<StaticDataManager>("StaticDataManager").twitchTimerValue = 600;
         Add<FPSlimiter>("FPSlimiter");
         Host.Fill(Add<DataManager>("DataManager"));
         GameObject logo = Obj("Logo");
