@@ -17,7 +17,7 @@ using UnityEngine.UI;
 /// </summary>
 public static class Program
 {
-    static readonly Dictionary<object, string> shown = new Dictionary<object, string>(ReferenceEqualityComparer.Instance);
+    static readonly Dictionary<string, string> shown = new Dictionary<string, string>();
     static string scene;
 
     public static void Main()
@@ -47,15 +47,24 @@ public static class Program
         }
     }
 
+    /// <summary>A button's name clicks it, a toggle's name flips it, a text field's name puts the
+    /// lines after it into that field; any other line is typed.</summary>
     static void Enter(string line)
     {
-        foreach (Button b in UnityEngine.Object.FindObjectsOfType<Button>())
-            if (b.name == line && b.interactable)
+        foreach (Selectable s in UnityEngine.Object.FindObjectsOfType<Selectable>())
+            if (s.name == line && s.interactable)
             {
                 Console.WriteLine("[click] " + line);
-                b.onClick.Invoke();
+                if (s is Button b) b.onClick.Invoke();
+                else if (s is Toggle t) t.isOn = !t.isOn;
+                s.Select();
                 return;
             }
+        if (Selectable.selected is InputField field && field && field.isActiveAndEnabled && field.interactable)
+        {
+            field.text = line;
+            return;
+        }
         Host.Type(line);
         Host.Press(KeyCode.Return);
         foreach (char c in line.ToLowerInvariant())
@@ -76,17 +85,20 @@ public static class Program
         }
         foreach (GameObject go in Host.Live())
         {
-            Watch(go, go.activeSelf ? "shown" : "hidden", false);
+            Watch(go, "panel", go.activeSelf ? "shown" : "hidden", false);
             if (!go.activeInHierarchy) continue;
-            foreach (Text t in go.GetComponents<Text>()) Watch(t, "text " + t.text, !string.IsNullOrEmpty(t.text));
-            foreach (Selectable s in go.GetComponents<Selectable>()) Watch(s, s.interactable ? "on" : "off", !s.interactable);
+            foreach (Text t in go.GetComponents<Text>()) Watch(t, "text", t.text, !string.IsNullOrEmpty(t.text));
+            foreach (Selectable s in go.GetComponents<Selectable>()) Watch(s, "button", s.interactable ? "on" : "off", !s.interactable);
+            foreach (Toggle t in go.GetComponents<Toggle>()) Watch(t, "toggle", t.isOn ? "checked" : "unchecked", false);
+            foreach (InputField f in go.GetComponents<InputField>()) Watch(f, "field", f.text, false);
         }
     }
 
-    static void Watch(UnityEngine.Object o, string state, bool printFirst)
+    static void Watch(UnityEngine.Object o, string kind, string state, bool printFirst)
     {
-        bool known = shown.TryGetValue(o, out string before);
-        shown[o] = state;
-        if (known ? before != state : printFirst) Console.WriteLine("[" + state.Split(' ')[0] + "] " + o.name + (state.StartsWith("text ") ? ": " + state.Substring(5) : ""));
+        string key = kind + o.GetHashCode();
+        bool known = shown.TryGetValue(key, out string before);
+        shown[key] = state;
+        if (known ? before != state : printFirst) Console.WriteLine("[" + kind + "] " + o.name + ": " + state);
     }
 }

@@ -182,8 +182,9 @@ public static class Scenes
         UniTwitchEngine.PT_TwitchChat chat = twitch.twitchStarter.AddComponent<UniTwitchEngine.PT_TwitchChat>();
         chat.enabled = false;
         chat.info = Add<Text>("Status", t);
-        string port = System.Environment.GetEnvironmentVariable("TWITCH_CHAT_PORT");
-        if (!string.IsNullOrEmpty(port)) { chat.host = "127.0.0.1"; chat.port = int.Parse(port); }
+        // A run talks to the chat stand-in on this machine, never to Twitch.
+        chat.host = "127.0.0.1";
+        chat.port = int.Parse(System.Environment.GetEnvironmentVariable("TWITCH_CHAT_PORT") ?? "6667");
         Button("Twitch", nav.mainCanvas, () => nav.twitchInt.SetActive(true));
 
         nav.ship = Obj("Ship");
