@@ -24,9 +24,7 @@ public class CamManager : MonoBehaviour
     /// </summary>
     public void PreDeath(int key)
     {
-        PlayerBehavior.Ins.GetComponent<MFPP.Player>().pauseChar = true;
-        DataManager.Ins.camIsLocked = true;
-        DataManager.Ins.dying = true;
+        PlayerBehavior.Ins.Lock();
         switch (key)
         {
             case 1:

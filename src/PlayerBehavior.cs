@@ -61,7 +61,10 @@ public class PlayerBehavior : MonoBehaviour
         }
     }
 
-    void Lock()
+    /// <summary>
+    /// A death has begun: no control, the camera locked, dying (CamManager.PreDeath too).
+    /// </summary>
+    public void Lock()
     {
         GetComponent<Player>().pauseChar = true;
         DataManager.Ins.camIsLocked = true;
@@ -135,17 +138,27 @@ public class PlayerBehavior : MonoBehaviour
     }
 
     /// <summary>
-    /// Called by SaveGame after it has restored DataManager.
+    /// The flashlight as the save left it: its light on or off, and whether it can be switched on
+    /// (returned). PlayerBehaviorEnd does the same in the end level.
     /// </summary>
-    public void loadData()
+    public static bool LoadFlashlight(GameObject flashLight)
     {
-        canTurnOnFlashlight = DataManager.Ins._hasFlashLight && DataManager.Ins.flashlightPower > 0;
+        bool usable = DataManager.Ins._hasFlashLight && DataManager.Ins.flashlightPower > 0;
         if (DataManager.Ins._hasFlashLight)
         {
             flashLight.GetComponent<Light>().color = new Color(0.7058f, 0.9269f, 1);
         }
-        DataManager.Ins.flashlightOn = canTurnOnFlashlight && DataManager.Ins.flashlightOn;
+        DataManager.Ins.flashlightOn = usable && DataManager.Ins.flashlightOn;
         flashLight.GetComponent<Light>().enabled = DataManager.Ins.flashlightOn;
+        return usable;
+    }
+
+    /// <summary>
+    /// Called by SaveGame after it has restored DataManager.
+    /// </summary>
+    public void loadData()
+    {
+        canTurnOnFlashlight = LoadFlashlight(flashLight);
         InGameUiHandler.Ins.NavIconToggle(DataManager.Ins.hasNaveHelper);
         if (DataManager.Ins.hasPad)
         {

@@ -20,12 +20,6 @@ public class PlayerBehaviorEnd : MonoBehaviour
     /// </summary>
     public void loadData()
     {
-        canTurnOnFlashlight = DataManager.Ins._hasFlashLight && DataManager.Ins.flashlightPower > 0;
-        if (DataManager.Ins._hasFlashLight)
-        {
-            flashLight.GetComponent<Light>().color = new Color(0.7058f, 0.9269f, 1);
-        }
-        DataManager.Ins.flashlightOn = canTurnOnFlashlight && DataManager.Ins.flashlightOn;
-        flashLight.GetComponent<Light>().enabled = DataManager.Ins.flashlightOn;
+        canTurnOnFlashlight = PlayerBehavior.LoadFlashlight(flashLight);
     }
 }

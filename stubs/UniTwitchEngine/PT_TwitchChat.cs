@@ -146,12 +146,8 @@ namespace UniTwitchEngine
             }
         }
 
+        // Also called when the object is destroyed (a scene load, the host's Reset).
         private void OnDisable()
-        {
-            Close();
-        }
-
-        private void OnDestroy()
         {
             Close();
         }

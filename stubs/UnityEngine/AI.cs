@@ -38,15 +38,14 @@ namespace UnityEngine.AI
         {
             hit = new NavMeshHit { position = targetPosition, distance = Vector3.Distance(sourcePosition, targetPosition) };
             Ray ray = new Ray(sourcePosition, targetPosition - sourcePosition);
-            foreach (GameObject go in Host.Live())
-                foreach (Collider c in go.GetComponents<Collider>())
-                {
-                    if (!c.Live || c.isTrigger) continue;
-                    Bounds b = c.bounds;
-                    if (b.Contains(sourcePosition) || b.Contains(targetPosition)) continue;
-                    if (b.IntersectRay(ray, out float d) && d <= hit.distance)
-                        hit = new NavMeshHit { position = ray.GetPoint(d), distance = d, hit = true };
-                }
+            foreach (Collider c in Physics.Colliders())
+            {
+                if (c.isTrigger) continue;
+                Bounds b = c.bounds;
+                if (b.Contains(sourcePosition) || b.Contains(targetPosition)) continue;
+                if (b.IntersectRay(ray, out float d) && d <= hit.distance)
+                    hit = new NavMeshHit { position = ray.GetPoint(d), distance = d, hit = true };
+            }
             return hit.hit;
         }
     }

@@ -122,7 +122,7 @@ namespace UnityEngine
                 Time.fixedTime = (float)fixedDue;
                 Time.deltaTime = Time.fixedDeltaTime;
                 Call("FixedUpdate");
-                Physics.Step(Live());
+                Physics.Step();
             }
             Time.deltaTime = scaled;
             Call("Update");
@@ -189,7 +189,7 @@ namespace UnityEngine
             for (Type t = target.GetType(); t != null && t.Assembly != typeof(Host).Assembly && t != typeof(object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute))) continue;
+                    if (!JsonUtility.Serialized(f) || f.IsInitOnly) continue;
                     object v = f.GetValue(target);
                     if (f.FieldType.IsArray)
                     {

@@ -60,17 +60,13 @@ namespace UnityEngine
         {
             hitInfo = default(RaycastHit);
             float best = maxDistance;
-            foreach (GameObject go in Host.Live())
+            foreach (Collider c in Colliders())
             {
-                if ((layerMask & (1 << go.layer)) == 0) continue;
-                foreach (Collider c in go.GetComponents<Collider>())
-                {
-                    if (!c.Live) continue;
-                    Bounds b = c.bounds;
-                    if (b.Contains(ray.origin) || !b.IntersectRay(ray, out float d) || d > best) continue;
-                    best = d;
-                    hitInfo = new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d) };
-                }
+                if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
+                Bounds b = c.bounds;
+                if (b.Contains(ray.origin) || !b.IntersectRay(ray, out float d) || d > best) continue;
+                best = d;
+                hitInfo = new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d) };
             }
             return hitInfo.collider != null;
         }
@@ -82,10 +78,9 @@ namespace UnityEngine
 
         /// <summary>Trigger contacts: OnTriggerEnter/OnTriggerExit on the behaviours of both objects when
         /// a collider's bounds start or stop overlapping a trigger's.</summary>
-        internal static void Step(List<GameObject> live)
+        internal static void Step()
         {
-            List<Collider> all = new List<Collider>();
-            foreach (GameObject go in live) foreach (Collider c in go.GetComponents<Collider>()) if (c.Live) all.Add(c);
+            List<Collider> all = Colliders();
             HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
             // Each box once per step: working them out per pair made big scenes slow.
             List<Bounds> box = all.ConvertAll(c => c.bounds);
@@ -112,6 +107,14 @@ namespace UnityEngine
         }
 
         internal static void Reset() { touching.Clear(); }
+
+        /// <summary>The enabled colliders on active objects in the loaded scenes.</summary>
+        internal static List<Collider> Colliders()
+        {
+            List<Collider> all = new List<Collider>();
+            foreach (GameObject go in Host.Live()) foreach (Collider c in go.GetComponents<Collider>()) if (c.Live) all.Add(c);
+            return all;
+        }
     }
 
     public class Camera : Behaviour

@@ -190,7 +190,13 @@ namespace UnityEngine
         {
             for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute))) yield return f;
+                    if (Serialized(f)) yield return f;
+        }
+
+        /// <summary>What Unity serializes: public fields and [SerializeField] ones, not [NonSerialized].</summary>
+        internal static bool Serialized(FieldInfo f)
+        {
+            return (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute));
         }
 
         public static string ToJson(object obj) { return ToJson(obj, false); }
