@@ -221,13 +221,14 @@ public class Twitch : GameTest
         Clean();
     }
 
-    [Theory] // job 3: each poll type's two outcomes (second command first), then what lasts wears off
+    [Theory] // job 3: each poll type's two outcomes (second command first), then what lasts wears off; hearing also before the creature is out
     [InlineData(1, "power will be set to 10%!", "color will change to red")]
     [InlineData(2, "to full time!", "to 2 minutes!")]
     [InlineData(3, "will not be charged!", "will be charged!")]
     [InlineData(4, "speed decreased!", "Speed increased!")]
     [InlineData(5, "not be told the subject's current location!", "knows the subject's current location!")]
     [InlineData(6, "hearing will be compromised.", "vision will be compromised.")]
+    [InlineData(6, "hearing will be compromised.", "vision will be compromised.", false)]
     [InlineData(7, "Nothing will change.", "now silent.")]
     [InlineData(8, "now slower.", "now faster.")]
     [InlineData(9, "stay hidden.", "Revealing the monster.")]
@@ -235,14 +236,14 @@ public class Twitch : GameTest
     [InlineData(11, "Not achieved.", "Achievement granted!")]
     [InlineData(12, "will not be launched.", "Launching Nav helper!")]
     [InlineData(13, "remain the same.", "now be inverted!")]
-    public void PollOutcomes(int type, string second, string first)
+    public void PollOutcomes(int type, string second, string first, bool creatureOut = true)
     {
         Viewer v = Level(10000);
         DataManager d = DataManager.Ins; PlayerBehavior p = PlayerBehavior.Ins; MFPP.Player mp = p.GetComponent<MFPP.Player>();
         d._hasFlashLight = true; d.flashlightPower = 300;
         p.transform.eulerAngles = new Vector3(0, 90, 0);
-        if (type >= 5 && type <= 9) { d.monsterOut = true; MainLevel.creature.transform.position = new Vector3(0, -100, 2000); MainLevel.creature.SetActive(true); }
-        MonsterChase m = MonsterChase.Ins;
+        if (type >= 5 && type <= 9 && creatureOut) { d.monsterOut = true; MainLevel.creature.transform.position = new Vector3(0, -100, 2000); MainLevel.creature.SetActive(true); }
+        MonsterChase m = MainLevel.creature.GetComponent<MonsterChase>();
         AudioSource src = AudioManager.Ins.audioSources[2];
         Light l = p.flashLight.GetComponent<Light>(); MFPP.Player.ControlSettings c = mp.Controls;
         StaticDataManager.Ins.mSense = c.MouseSensitivityX = c.MouseSensitivityY = 3;
