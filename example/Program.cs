@@ -5,6 +5,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -47,9 +48,10 @@ public static class Program
         }
     }
 
-    /// <summary>A button's name clicks it, a toggle's name flips it, a text field's name puts the
-    /// lines after it into that field; any other line is typed.</summary>
-    static void Enter(string line)
+    /// <summary>A button's name clicks it, a toggle's name flips it (and runs what the scene joins to
+    /// choosing it), a text field's name puts the lines after it into that field; any other line is
+    /// typed.</summary>
+    public static void Enter(string line)
     {
         foreach (Selectable s in UnityEngine.Object.FindObjectsOfType<Selectable>())
             if (s.name == line && s.interactable)
@@ -57,6 +59,7 @@ public static class Program
                 Console.WriteLine("[click] " + line);
                 if (s is Button b) b.onClick.Invoke();
                 else if (s is Toggle t) t.isOn = !t.isOn;
+                if (Scenes.Chosen.TryGetValue(s, out UnityAction chosen)) chosen();
                 s.Select();
                 return;
             }

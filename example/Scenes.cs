@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
@@ -11,6 +12,10 @@ using UnityEngine.UI;
 /// </summary>
 public static class Scenes
 {
+    /// <summary>What choosing a control runs after its own change, as a click handler in the scene
+    /// does: a change of its value by code runs none of it.</summary>
+    public static readonly Dictionary<Selectable, UnityAction> Chosen = new Dictionary<Selectable, UnityAction>();
+
     public static void Register()
     {
         Host.Register("logo", 0, Logo);
@@ -175,6 +180,8 @@ public static class Scenes
         twitch.connect = Button("Connect", t, twitch.assign);
         twitch.fivetoTen = Add<Toggle>("5-10 min", t);
         twitch.tentoFifteen = Add<Toggle>("10-15 min", t);
+        Chosen[twitch.fivetoTen] = () => { twitch.TimingFive(); twitch.fivetoTen.isOn = true; twitch.tentoFifteen.isOn = false; };
+        Chosen[twitch.tentoFifteen] = () => { twitch.TimingTen(); twitch.tentoFifteen.isOn = true; twitch.fivetoTen.isOn = false; };
         Button("Back", t, twitch.Back);
         twitch.channel.interactable = twitch.auth.interactable = twitch.connect.interactable = false;
         twitch.fivetoTen.interactable = twitch.tentoFifteen.interactable = false;

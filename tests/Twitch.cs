@@ -59,11 +59,11 @@ public class Twitch : GameTest
         Click("Connect");
         return v;
     }
-    // Then the main level connected with that timing.
-    Viewer Level(float timing)
+    // Then the main level connected with that timing, or with "5-10 min" chosen on the title.
+    Viewer Level(float timing = 0)
     {
         Viewer v = SetUp();
-        StaticDataManager.Ins.twitchTimerValue = timing;
+        if (timing > 0) StaticDataManager.Ins.twitchTimerValue = timing; else Program.Enter("5-10 min");
         Host.Register("main", 3, MainLevel.Build); Host.Load("main");
         Time.fixedDeltaTime = 1;
         Point(chat = MainLevel.chat);
@@ -85,14 +85,17 @@ public class Twitch : GameTest
             DataManager.Ins.twitchauth = "tok"; DataManager.Ins.twitchchannel = "old";
         });
         Assert.True(t.onorOff.isOn && Usable(t) && t.tentoFifteen.isOn && !t.fivetoTen.isOn);
+        foreach ((string name, float value) in new[] { ("5-10 min", 300f), ("5-10 min", 300f), ("10-15 min", 600f), ("5-10 min", 300f) })
+        {
+            Program.Enter(name);
+            Assert.Equal((value == 300, value == 600, value), (t.fivetoTen.isOn, t.tentoFifteen.isOn, StaticDataManager.Ins.twitchTimerValue));
+        }
         DataManager.Ins.connected = true;
-        t.onorOff.isOn = false;
-        Assert.False(Usable(t) || t.tentoFifteen.isOn || DataManager.Ins.twitchintOn || DataManager.Ins.connected || StaticDataManager.Ins.twitchConnected);
-        t.TimingFive(); Assert.Equal(300, StaticDataManager.Ins.twitchTimerValue);
-        t.onorOff.isOn = true;
+        Program.Enter("Twitch On");
+        Assert.False(Usable(t) || t.tentoFifteen.isOn || t.fivetoTen.isOn || DataManager.Ins.twitchintOn || DataManager.Ins.connected || StaticDataManager.Ins.twitchConnected);
+        Program.Enter("Twitch On");
         Assert.True(Usable(t) && t.fivetoTen.isOn && !t.tentoFifteen.isOn && DataManager.Ins.twitchintOn && StaticDataManager.Ins.twitchConnected);
-        Assert.Equal(("tok", "old"), (t.auth.text, t.channel.text));
-        t.TimingTen(); Assert.Equal(600, StaticDataManager.Ins.twitchTimerValue);
+        Assert.Equal((300, "tok", "old"), (StaticDataManager.Ins.twitchTimerValue, t.auth.text, t.channel.text));
         t.channel.text = "Chan"; t.auth.text = "tok2";
         Click("Connect");
         Assert.Equal(("Chan", "Chan", "tok2"), (DataManager.Ins.twitchname, DataManager.Ins.twitchchannel, DataManager.Ins.twitchauth));
@@ -175,10 +178,10 @@ public class Twitch : GameTest
         Clean();
     }
 
-    [Fact] // job 3: a poll from the stored timing, its vote rules, the next poll, a death announced
+    [Fact] // job 3: a poll after the interval chosen on the title, its vote rules, the next poll, a death announced
     public void Polls()
     {
-        Viewer a = Level(300), b = Join("b"), c = Join("c"), d = Join("d");
+        Viewer a = Level(), b = Join("b"), c = Join("c"), d = Join("d");
         Host.Run(299, 1); Seed(1, 14, 2); Host.Run(2, 1);
         Assert.Null(chat.poll1);
         Host.Step(1);
