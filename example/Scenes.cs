@@ -51,13 +51,6 @@ public static class Scenes
         target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
     }
 
-    public static GameObject DataManagerPrefab()
-    {
-        GameObject prefab = Host.Prefab("DataManager");
-        Host.Fill(prefab.AddComponent<DataManager>());
-        return prefab;
-    }
-
     public static GameObject SteamPrefab()
     {
         GameObject prefab = Host.Prefab("SteamManager");
@@ -66,10 +59,10 @@ public static class Scenes
         return prefab;
     }
 
-    public static ManagerLoader Managers()
+    public static ManagerLoader Managers(GameObject dataManager)
     {
         ManagerLoader loader = Add<ManagerLoader>("Managers");
-        loader.dataManager = DataManagerPrefab();
+        loader.dataManager = dataManager;
         loader.steamManager = SteamPrefab();
         return loader;
     }
@@ -109,10 +102,13 @@ public static class Scenes
         return s;
     }
 
-    /// <summary>Build index 1: the menu canvases, the options, the Twitch panel, the ship.</summary>
+    /// <summary>Build index 1: the run's DataManager, the menu canvases, the options, the Twitch
+    /// panel, the ship.</summary>
     public static void Title()
     {
-        Managers();
+        // The run's DataManager is a title object made first: it wakes before the menu, which loads
+        // the saved settings into it, and the ManagerLoader keeps it (the Steam managers are a prefab).
+        Managers(Host.Fill(Add<DataManager>("DataManager")).gameObject);
         Camera main = PostCamera("Main Camera");
         main.tag = "MainCamera";
         Camera render = PostCamera("Render Camera");

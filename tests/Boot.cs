@@ -56,8 +56,10 @@ public class Boot : TitleTest
         DataManager first = DataManager.Ins;
         StaticDataManager sdm = StaticDataManager.Ins;
         FPSlimiter fps = Find<FPSlimiter>();
-        Host.Load("title"); Host.Step();
-        Assert.NotSame(first, DataManager.Ins);
+        Host.Load("title");
+        DataManager run = DataManager.Ins;
+        Host.Step();
+        Assert.True(first != run && run == DataManager.Ins && run == Find<ManagerLoader>().dataManager.GetComponent<DataManager>());
         Assert.True(DataManager.Ins.gameObject.scene.IsValid());
         Assert.True(SteamManager.Initialized && SteamHandler.Ins);
         Host.Build(() => { ManagerLoader l = Scenes.Add<ManagerLoader>("Live"); l.dataManager = DataManager.Ins.gameObject; l.steamManager = SteamHandler.Ins.gameObject; });
@@ -66,7 +68,7 @@ public class Boot : TitleTest
         Assert.Single(Object.FindObjectsOfType<SteamHandler>());
         Click("New Game"); Host.Run(2, 0.1f);
         Assert.Equal(2, SceneManager.GetActiveScene().buildIndex);
-        Assert.True(sdm && fps && StaticDataManager.Ins == sdm);
+        Assert.True(sdm && fps && StaticDataManager.Ins == sdm && run && DataManager.Ins == run);
         Application.targetFrameRate = 144; Host.Step();
         Assert.Equal(144, Application.targetFrameRate);
         DataManager.Ins.limitFPS = true; Host.Step();

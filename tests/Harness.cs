@@ -27,8 +27,8 @@ public abstract class GameTest : IDisposable
         Directory.Delete(data, true);
     }
 
-    /// <summary>Boots as the game does: the logo, then the title (whose ManagerLoader makes
-    /// DataManager and the Steam managers), then a scene the test builds; its objects wake
+    /// <summary>Boots as the game does: the logo, then the title (with the run's DataManager; its
+    /// ManagerLoader makes the Steam managers), then a scene the test builds; its objects wake
     /// together, as a loaded scene's do.</summary>
     protected static void Boot(string scene, int buildIndex, Action build)
     {

@@ -58,7 +58,7 @@ public class Settings : TitleTest
         Clean();
     }
 
-    [Fact] // job 6: a later enable loads the file into the controls; Reset Tutorial saves the cleared flag
+    [Fact] // job 6: a later enable loads the file into the controls and the run; Reset Tutorial saves the cleared flag
     public void TitleOptionsLoadTheFileAndResetTheTutorial()
     {
         Title();
@@ -73,6 +73,14 @@ public class Settings : TitleTest
         Click("Reset Tutorial");
         Assert.False(StaticDataManager.Ins.tutorialComplete || File().tutorialCoplete);
         Assert.Equal(0.4f, File().volumeSetting);
+        Host.Register("main", 3, MainLevel.Build);
+        for (int run = 0; run < 2; run++) // the run keeps the settings, after a death too
+        {
+            Assert.Equal((0.4f, true), (DataManager.Ins.curVol, DataManager.Ins.limitFPS));
+            Host.Load("main"); Host.Run(2, 0.1f);
+            Assert.Equal((0.4f, true), (AudioListener.volume, DataManager.Ins.limitFPS));
+            InGameUiHandler.Ins.Death(0, 0); Host.Run(0.5f, 0.1f);
+        }
         Clean();
     }
 
