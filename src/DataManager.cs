@@ -156,7 +156,7 @@ public class DataManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Ends the run's data. The title's ManagerLoader makes a fresh DataManager from its prefab.
+    /// Ends the run's data. The title scene makes a fresh DataManager.
     /// </summary>
     public void Death()
     {
