@@ -527,14 +527,15 @@ public class TwitchInGame : MonoBehaviour
                 AudioManager.Ins.PlaySound(16, 5, 2, false);
                 yield return new WaitForSeconds(1f);
                 AudioManager.Ins.PlaySound(16, 6, 2, true);
-                PlayerBehavior.Ins.monster.GetComponent<MonsterChase>().monsterSound[0].volume = 0.2f;
-                PlayerBehavior.Ins.monster.GetComponent<MonsterChase>().monsterSound[1].volume = 0.2f;
-                PlayerBehavior.Ins.monster.GetComponent<MonsterChase>().monsterSound[2].volume = 0.2f;
+                AudioSource[] monsterSound = PlayerBehavior.Ins.monster.GetComponent<MonsterChase>().monsterSound;
+                monsterSound[0].volume = 0.2f;
+                monsterSound[1].volume = 0.2f;
+                monsterSound[2].volume = 0.2f;
                 yield return new WaitForSeconds(130);
                 AudioManager.Ins.StopSound(16, 6, 2);
-                PlayerBehavior.Ins.monster.GetComponent<MonsterChase>().monsterSound[0].volume = 1;
-                PlayerBehavior.Ins.monster.GetComponent<MonsterChase>().monsterSound[1].volume = 1;
-                PlayerBehavior.Ins.monster.GetComponent<MonsterChase>().monsterSound[2].volume = 1;
+                monsterSound[0].volume = 1;
+                monsterSound[1].volume = 1;
+                monsterSound[2].volume = 1;
                 break;
             case 3:
                 PlayerBehavior.Ins.NavHelper();
