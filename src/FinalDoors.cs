@@ -54,6 +54,7 @@ public class FinalDoors : MonoBehaviour
     /// </summary>
     private void WheelCheck()
     {
+        wheelCount = 0;
         for (int i = 0; i < 11; i++)
         {
             if (DpurgePuzzle.Ins.haspurged)

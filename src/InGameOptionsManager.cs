@@ -42,10 +42,11 @@ public class InGameOptionsManager : MonoBehaviour
         // file contents.
         savedSettings = new SavedSettings();
         resolutions = Screen.resolutions;
+        // The list is cleared first, so re-enabling this component does not append the options
+        // again.
+        resolutionDropdown.options.Clear();
         foreach (Resolution _resolution in resolutions)
         {
-            // Options are appended on each enable, so the list grows again every time this
-            // component is re-enabled.
             resolutionDropdown.options.Add(new Dropdown.OptionData(_resolution.ToString()));
         }
         invertY.onValueChanged.AddListener((a) => { onYchange(); });
@@ -105,15 +106,12 @@ public class InGameOptionsManager : MonoBehaviour
             invertY.isOn = StaticDataManager.Ins.yval = savedSettings.yval = false;
 
             Resolution current = Screen.currentResolution;
-            // The loop runs one step past the last option index. Each step sets the dropdown
-            // value, which fires OnResolutionChange and calls SetResolution for every entry it
-            // passes.
-            for (int i = 0; i <= resolutionDropdown.options.Count; i++)
+            // Only a matching entry is given to the dropdown, which fires OnResolutionChange.
+            for (int i = 0; i < resolutions.Length; i++)
             {
-                resolutionDropdown.value = i;
                 // Only width and height are compared, so the last entry with a matching size wins
                 // even when the refresh rates differ.
-                if (resolutions[resolutionDropdown.value].width == current.width && resolutions[resolutionDropdown.value].height == current.height)
+                if (resolutions[i].width == current.width && resolutions[i].height == current.height)
                 {
                     resolutionDropdown.value = resolutionDropdown.value = savedSettings.resolutionIndex = i;
                 }

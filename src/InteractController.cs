@@ -83,8 +83,8 @@ public class InteractController : MonoBehaviour
     IEnumerator TimerReset()
     {
         // The saved object is held in oldobjectTrans so the same object can be restored after the
-        // wait, even if the ray has moved to something else by then.
-        oldobjectTrans = objectTrans;
+        // wait, even if the ray has moved to something else or another station was used by then.
+        Transform oldobjectTrans = objectTrans;
         // The object is moved to layer 0 and back to layer 8 after two seconds. While it sits on
         // layer 0, the raycast only hits it if interactMask includes that layer.
         oldobjectTrans.gameObject.layer = 0;
@@ -92,7 +92,6 @@ public class InteractController : MonoBehaviour
         yield return new WaitForSeconds(2);
         scanMat.SetTexture("_EmissionMap", waitForScan);
         oldobjectTrans.gameObject.layer = 8;
-        // Clearing this after restoring the layer marks that no save cooldown is running.
         oldobjectTrans = null;
         savedText.SetActive(false);
     }
@@ -145,11 +144,11 @@ public class InteractController : MonoBehaviour
             PlayerBehavior.Ins.ResetCounter();
             objectTrans.GetComponent<AudioSource>().Play();
             scanMat.SetTexture("_EmissionMap", scanComplete);
-            // The counter is reset and the scan texture is switched before saving, so the save
-            // captures the checked-in state.
+            // The counter is reset, the scan texture is switched and the scan is counted before
+            // saving, so the save captures the checked-in state.
+            DataManager.Ins.bioReads++;
             SaveGame.Ins.SaveData();
 
-            DataManager.Ins.bioReads++;
 
             // The coroutine is started by name, so renaming TimerReset would silently stop the
             // save cooldown.

@@ -244,13 +244,13 @@ public class MainMenuNav : MonoBehaviour
             foreach (char c in Input.inputString)
             {
                 
-                // codeEntry only grows and is never reset, so the match works only if the code is
-                // the first thing typed.
+                // codeEntry keeps all that is typed; the code matches when it is the last thing
+                // typed.
                 codeEntry += c;
                 
 
                 // Once matched, bigHead stops this loop from running in later frames.
-                if (codeEntry == bigHeadKey)
+                if (codeEntry.EndsWith(bigHeadKey))
                 {
                     StaticDataManager.Ins.bigHead = true;
                     code.Play();

@@ -132,8 +132,8 @@ public class MonsterChase : MonoBehaviour {
         }
     }
     /// <summary>
-    /// Picks a random node differing from the last index. A set with only one node recurses
-    /// forever, and an empty set makes Range return 0 and fail on index.
+    /// Picks a random node differing from the last index, or the only node of a one-node set. An
+    /// empty set makes Range return 0 and fail on index.
     /// </summary>
     public void PickNode(int set)
     {
@@ -143,7 +143,7 @@ public class MonsterChase : MonoBehaviour {
                 index = Random.Range(0, points.Length);
                 // oldIndex is shared by all sets, so after switching sets the first pick may still
                 // reject a legal index once.
-                if (index != oldIndex)
+                if (index != oldIndex || points.Length == 1)
                 {
                     goal = points[index];
                     oldNode = points[index];
@@ -157,7 +157,7 @@ public class MonsterChase : MonoBehaviour {
                 break;
             case 1:
                 index = Random.Range(0, miniNodeQ1.Length);
-                if (index != oldIndex)
+                if (index != oldIndex || miniNodeQ1.Length == 1)
                 {
                     goal = miniNodeQ1[index];
                     oldNode = miniNodeQ1[index];
@@ -171,7 +171,7 @@ public class MonsterChase : MonoBehaviour {
                 break;
             case 2:
                 index = Random.Range(0, miniNodeQ2.Length);
-                if (index != oldIndex)
+                if (index != oldIndex || miniNodeQ2.Length == 1)
                 {
                     goal = miniNodeQ2[index];
                     oldNode = miniNodeQ2[index];
@@ -185,7 +185,7 @@ public class MonsterChase : MonoBehaviour {
                 break;
             case 3:
                 index = Random.Range(0, miniNodeQ3.Length);
-                if (index != oldIndex)
+                if (index != oldIndex || miniNodeQ3.Length == 1)
                 {
                     goal = miniNodeQ3[index];
                     oldNode = miniNodeQ3[index];
@@ -199,7 +199,7 @@ public class MonsterChase : MonoBehaviour {
                 break;
             case 4:
                 index = Random.Range(0, miniNodeQ4.Length);
-                if (index != oldIndex)
+                if (index != oldIndex || miniNodeQ4.Length == 1)
                 {
                     goal = miniNodeQ4[index];
                     oldNode = miniNodeQ4[index];
@@ -244,7 +244,7 @@ public class MonsterChase : MonoBehaviour {
                 pill.SetActive(false);
             }
         }
-        else if (canNotSeePlayer || DataManager.Ins.isHiding)
+        else
         {
             PlayerSight = false;
             InteractController.Ins.monsterCanSee = false;

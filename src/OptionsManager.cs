@@ -44,14 +44,15 @@ public class OptionsManager : MonoBehaviour
     public bool returnPlayer;
 
     /// <summary>
-    /// Listeners and dropdown options are added on every enable and never removed, so reopening the
-    /// menu runs them repeatedly.
+    /// Listeners are added on every enable and never removed, so reopening the menu runs them
+    /// repeatedly.
     /// </summary>
     private void OnEnable()
     {
         savedSettings = new SavedSettings();
 
         resolutions = Screen.resolutions;
+        resolutionDropdown.options.Clear();
         foreach (Resolution res in resolutions)
         {
             resolutionDropdown.options.Add(new Dropdown.OptionData(res.ToString()));
@@ -106,13 +107,11 @@ public class OptionsManager : MonoBehaviour
             savedSettings.yval = StaticDataManager.Ins.yval = invertY.isOn = false;
 
             Resolution scrnRes = Screen.currentResolution;
-            // The loop uses <=, so i reaches options.Count; the last match wins as the stored
+            // Only a matching entry is given to the dropdown; the last match wins as the stored
             // index.
-            for (int i = 0; i <= resolutionDropdown.options.Count; i++)
+            for (int i = 0; i < resolutions.Length; i++)
             {
-                resolutionDropdown.value = i;
-
-                if (resolutions[resolutionDropdown.value].width == scrnRes.width && resolutions[resolutionDropdown.value].height == scrnRes.height)
+                if (resolutions[i].width == scrnRes.width && resolutions[i].height == scrnRes.height)
                 {
                     savedSettings.resolutionIndex = resolutionDropdown.value = i;
                 }

@@ -23,8 +23,12 @@ public class StaticDataManager : MonoBehaviour {
 
     private void Awake()
     {
-        // The latest instance to wake replaces the static reference; earlier ones are not
-        // destroyed.
+        // The first instance is kept; a copy from a reloaded scene removes itself.
+        if (Ins != null)
+        {
+            Destroy(gameObject);
+            return;
+        }
         Ins = this;
         DontDestroyOnLoad(this);
     }

@@ -15,26 +15,25 @@ public class WorldAnimController : MonoBehaviour
     /// <summary>
     /// Moves keyObject to layer 0 for waittime seconds, then sets it to layer 8.
     /// </summary>
-    IEnumerator AnimActive() {
+    IEnumerator AnimActive(Transform keyObject) {
         keyObject.gameObject.layer = 0;
         yield return new WaitForSeconds(waittime);
         keyObject.gameObject.layer = 8;
     }
     /// <summary>
-    /// The trigger goes to the Animator on key's parent. keyObject is shared, so a second call
-    /// before the wait ends moves the first object's restore onto the new key.
+    /// The trigger goes to the Animator on key's parent. Each run restores its own key.
     /// </summary>
     public void RunAnim(Transform key, float _waittime) {
         waittime = _waittime;
         keyObject = key;
         key.parent.GetComponent<Animator>().SetTrigger("Step");
-        StartCoroutine("AnimActive");
+        StartCoroutine("AnimActive", key);
     }
     public void RunAnimNoParent(Transform key, float _waittime) {
         waittime = _waittime;
         keyObject = key;
         key.GetComponent<Animator>().SetTrigger("Step");
-        StartCoroutine("AnimActive");
+        StartCoroutine("AnimActive", key);
     }
 
 }

@@ -116,9 +116,9 @@ public class Boot : TitleTest
         Clean();
     }
 
-    [Theory] // job 3: the code counts only as the first thing typed
+    [Theory] // job 3: the big-head code
     [InlineData("87bh29", true)]
-    [InlineData("x87bh29", false)]
+    [InlineData("87bh2", false)]
     public void BigHeadCode(string typed, bool match)
     {
         MainMenuNav nav = Title();

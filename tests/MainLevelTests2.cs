@@ -242,12 +242,18 @@ public class MainLevelTests2 : GameTest
         Host.Step(0.1f);
         Assert.True(mc.chaseOn && mc.PlayerSight && InteractController.Ins.monsterCanSee && mc.goal == player.transform && mc.speed == 9);
         Assert.Equal(1, D.seen);
+        player.transform.position = new Vector3(0, -96.9f, 10); // seen, then a floor up: out of sight
+        Host.Step(0.1f);
+        Assert.False(mc.PlayerSight || InteractController.Ins.monsterCanSee);
         wall.SetActive(true);
         Host.Run(9.5f, 0.1f);
         Assert.True(mc.chaseOn && !mc.PlayerSight);
         Host.Run(1, 0.1f);
         Assert.True(!mc.chaseOn && System.Array.IndexOf(mc.points, mc.goal) >= 0);
         Assert.Equal(1, D.seen);
+        mc.miniNodeQ1 = new[] { first }; mc.nodeset = 1; // a one-node set keeps its node
+        mc.PickNode(1); mc.PickNode(1);
+        Assert.Same(first, mc.goal);
         Clean();
     }
 
@@ -411,8 +417,11 @@ public class MainLevelTests2 : GameTest
         GameObject door = F("Cabinet Door");
         Use(door);
         Assert.True(An("Cabinet").triggers.Contains("Step") && door.layer == 0 && !door.GetComponent<Collider>().enabled);
-        Host.Run(2, 0.1f);
-        Assert.Equal(8, door.layer);
+        GameObject button = F("TS_Props_TerminalButton_01");
+        button.layer = 8; // usable, as the four gate switches leave it
+        Use(button); // a second run within the wait restores its own key
+        Host.Run(1.5f, 0.1f);
+        Assert.Equal((8, 8), (door.layer, button.layer));
         Assert.False(ObjectHolder.Ins.AccessObjects[4].activeSelf);
         ObjectHolder.Ins.OpenDoors();
         Assert.True(ObjectHolder.Ins.AccessObjects[4].activeSelf && !ObjectHolder.Ins.flashDoors[0].activeSelf && !ObjectHolder.Ins.flashDoors[1].activeSelf);

@@ -24,6 +24,7 @@ public class Saves : TitleTest
         Level(); Host.Step();
         object[] run = Run();
         for (int i = 0; i < run.Length; i += 2) F((string)run[i]).SetValue(DataManager.Ins, run[i + 1]);
+        DataManager.Ins.bioReads--; // the scan below is counted in its save
         DataManager.Ins.runTime = 77;
         DataManager.Ins.flashlightPower = 321;
         PbuttonsManager.Ins.pressed[1] = true;

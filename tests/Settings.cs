@@ -12,11 +12,13 @@ public class Settings : TitleTest
     [Fact] // job 6, with issue 11's slip 1 (renderCam keeps its own grading)
     public void TitleOptionsWriteDefaultsAndApplyEachControl()
     {
+        Screen.SetResolution(1600, 900, true); // the desktop's size, not the last mode
         MainMenuNav nav = Title();
         OptionsManager o = nav.GetComponent<OptionsManager>();
         SavedSettings s = File();
         Assert.True(s.hasRun && s.fullScreen && s.bloom && s.reflection && s.vSync && s.antialiasing && !s.tutorialCoplete);
-        Assert.Equal((3, 1f, 2, 0f, 2f, 2), (s.qualitySettings, s.volumeSetting, s.shaderSettings, s.gammaSetting, s.mSens, o.resolutionDropdown.value));
+        Assert.Equal((3, 1f, 2, 0f, 2f, 1), (s.qualitySettings, s.volumeSetting, s.shaderSettings, s.gammaSetting, s.mSens, o.resolutionDropdown.value));
+        Assert.Equal((1, 1600), (s.resolutionIndex, Screen.width));
         PostProcessingProfile render = o.renderCam.GetComponent<PostProcessingBehaviour>().profile;
         ColorGradingModel.Settings g = render.colorGrading.settings;
         g.colorWheels.linear.lift = Color.red;
@@ -92,8 +94,11 @@ public class Settings : TitleTest
         InGameOptionsManager o = ui.inGameOptionSettings.GetComponent<InGameOptionsManager>();
         MFPP.Player p = MainLevel.player.GetComponent<MFPP.Player>();
         Host.Press(KeyCode.Escape); Host.Step();
+        System.IO.File.Delete(Path.Combine(data, "GameSettings.json")); // first run: the defaults take the desktop's size
+        Screen.SetResolution(1280, 720, true);
         Click("Options");
         Assert.True(ui.inGameOptionSettings.activeSelf && !ui.optionsPanel.activeSelf && o.vSyncToggle.isOn && o.soundVolumeSlider.value == 1);
+        Assert.Equal((1280, 0), (Screen.width, File().resolutionIndex));
         o.fullScreenToggle.isOn = o.vSyncToggle.isOn = o.aaToggle.isOn = o.bloomToggle.isOn = o.screenSpaceReflectionToggle.isOn = false;
         PostProcessingProfile cam = o.mainCam.GetComponent<PostProcessingBehaviour>().profile;
         foreach (PostProcessingProfile pr in new[] { cam, o.profileGame })
@@ -110,6 +115,7 @@ public class Settings : TitleTest
         SavedSettings s = File();
         Assert.True(!s.vSync && !s.bloom && s.xval && s.mSens == 4 && s.volumeSetting == 0.2f && s.resolutionIndex == 1);
         Click("Options");
+        Assert.Equal(3, o.resolutionDropdown.options.Count);
         o.invertY.isOn = true; o.invertX.isOn = false; o.lookSensitivity.value = 8;
         p.Controls.MouseSensitivityX = p.Controls.MouseSensitivityY = 1;
         o.cancel.onClick.Invoke();
