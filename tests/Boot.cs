@@ -31,7 +31,7 @@ public class Boot : TitleTest
 {
     public Boot() { SteamUserStats.ResetAllStats(true); }
 
-    [Fact] // job 1
+    [Fact]
     public void LogoGoesToTitleAfterNineSecondsOrAtOnceOnAKey()
     {
         int loads = 0;
@@ -49,7 +49,7 @@ public class Boot : TitleTest
         Clean();
     }
 
-    [Fact] // job 2
+    [Fact]
     public void ManagersComeFromPrefabsAndLiveOn()
     {
         Host.Load("logo"); Host.Step();
@@ -76,7 +76,7 @@ public class Boot : TitleTest
         Clean();
     }
 
-    [Fact] // job 3
+    [Fact]
     public void TitleMenuShowsBuildReadsTwitchAndSwitchesCanvases()
     {
         Save("Elog", "version", 1);
@@ -105,7 +105,7 @@ public class Boot : TitleTest
         Clean();
     }
 
-    [Theory] // job 3: a save of another version, or of none, is deleted
+    [Theory] // a save of another version, or of none, is deleted
     [InlineData(2)]
     [InlineData(null)]
     public void SaveOfAnotherVersionIsDeleted(int? version)
@@ -116,7 +116,7 @@ public class Boot : TitleTest
         Clean();
     }
 
-    [Theory] // job 3: the big-head code
+    [Theory] // the big-head code
     [InlineData("87bh29", true)]
     [InlineData("87bh2", false)]
     public void BigHeadCode(string typed, bool match)
@@ -134,7 +134,7 @@ public class Boot : TitleTest
         Clean();
     }
 
-    [Fact] // job 4
+    [Fact]
     public void NewGameLoadsTutorialThenMain()
     {
         MainMenuNav nav = Title();
@@ -148,7 +148,7 @@ public class Boot : TitleTest
         Clean();
     }
 
-    [Theory] // job 4: with a save the warning comes first; cancel clears the casual choice
+    [Theory] // with a save the warning comes first; cancel clears the casual choice
     [InlineData(false)]
     [InlineData(true)]
     public void NewGameOverASaveWarnsFirst(bool cancelFirst)
@@ -171,7 +171,7 @@ public class Boot : TitleTest
         Clean();
     }
 
-    [Theory] // job 5
+    [Theory]
     [InlineData(3, "LoadMain")]
     [InlineData(4, "LoadEnd")]
     [InlineData(2, "title")]
@@ -184,7 +184,7 @@ public class Boot : TitleTest
         Clean();
     }
 
-    [Fact] // job 8
+    [Fact]
     public void LoadingShowsATipAndLoadsTheTarget()
     {
         Title();
@@ -201,7 +201,7 @@ public class Boot : TitleTest
         Clean();
     }
 
-    [Fact] // job 11
+    [Fact]
     public void AchievementUnlocksOnceStatsArrive()
     {
         Title();

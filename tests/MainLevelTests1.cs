@@ -6,7 +6,8 @@ using UnityEngine.UI;
 using Xunit;
 using static MainLevel;
 
-/// <summary>Issue 9, jobs 1 to 11 of the main level, and issue 11's slips 2 and 3.</summary>
+/// <summary>The main level's arrival, use, bio-reads and puzzles: the main door, the testing rooms, the pressure
+/// valves, the key card, the red cubes, the flashlight and the terminal gate.</summary>
 public class MainLevelTests1 : GameTest
 {
     static void Begin() { Boot("main", 3, Build); Host.Step(); }
@@ -19,7 +20,7 @@ public class MainLevelTests1 : GameTest
     static void Quiet() { foreach (AudioSource a in AudioManager.Ins.audioSources) a.Stop(); }
     static void Until(float t) { Host.Run(t - Time.time, 0.05f); }
 
-    // Job 1: a new game fades in to the player's volume and raises the start door 2.5 after 3 s with its sounds
+    // A new game fades in to the player's volume and raises the start door 2.5 after 3 s with its sounds
     [Fact]
     public void ArrivalNewGame()
     {
@@ -39,7 +40,7 @@ public class MainLevelTests1 : GameTest
         Clean();
     }
 
-    // Job 1: with a save the door is up at once, no entry sounds, and the run is restored
+    // With a save the door is up at once, no entry sounds, and the run is restored
     [Fact]
     public void ArrivalWithSave()
     {
@@ -63,7 +64,7 @@ public class MainLevelTests1 : GameTest
         Clean();
     }
 
-    // Job 1: the Twitch chat is switched on and checked when StaticDataManager says it is connected
+    // The Twitch chat is switched on and checked when StaticDataManager says it is connected
     [Fact]
     public void ArrivalTwitchOn()
     {
@@ -88,7 +89,7 @@ public class MainLevelTests1 : GameTest
         finally { server.Stop(); }
     }
 
-    // Job 2: crosshair, one use per 0.5 s, by name to ActivateSwitch, nothing while canCast is off, Use puts the tablet down
+    // Crosshair, one use per 0.5 s, by name to ActivateSwitch, nothing while canCast is off, Use puts the tablet down
     [Fact]
     public void UsingThings()
     {
@@ -131,7 +132,7 @@ public class MainLevelTests1 : GameTest
         Clean();
     }
 
-    // Job 3: a bio-read fills the collar, scans, saves, shows "saved" for 2 s, then the scanner is usable again
+    // A bio-read fills the collar, scans, saves, shows "saved" for 2 s, then the scanner is usable again
     [Fact]
     public void BioRead()
     {
@@ -158,7 +159,7 @@ public class MainLevelTests1 : GameTest
         Clean();
     }
 
-    // Job 4: the LED buttons in order open the main door and let the creature out; a wrong one resets them
+    // The LED buttons in order open the main door and let the creature out; a wrong one resets them
     [Fact]
     public void MainDoor()
     {
@@ -180,7 +181,7 @@ public class MainLevelTests1 : GameTest
         Clean();
     }
 
-    // Job 5: the four testing rooms, their doors, puzzles, completion order, exit choices and the lock
+    // The four testing rooms, their doors, puzzles, completion order, exit choices and the lock
     [Fact]
     public void TestingRooms()
     {
@@ -245,7 +246,7 @@ public class MainLevelTests1 : GameTest
         Clean();
     }
 
-    // Job 6: four valves, then the switches in place, open the pressure door
+    // Four valves, then the switches in place, open the pressure door
     [Fact]
     public void Pressure()
     {
@@ -264,7 +265,7 @@ public class MainLevelTests1 : GameTest
         Clean();
     }
 
-    // Job 7: the key card: frame first, each part, CardCollect, the end box and the part door, the card holder
+    // The key card: frame first, each part, CardCollect, the end box and the part door, the card holder
     [Fact]
     public void KeyCard()
     {
@@ -312,7 +313,7 @@ public class MainLevelTests1 : GameTest
         Clean();
     }
 
-    // Job 8: each red cube picked up once (HUD icon) and placed once in its slot; a slot refuses a cube not held
+    // Each red cube picked up once (HUD icon) and placed once in its slot; a slot refuses a cube not held
     [Fact]
     public void RedCubes()
     {
@@ -336,7 +337,7 @@ public class MainLevelTests1 : GameTest
         Clean();
     }
 
-    // Job 9: the flashlight: pickup, tip, key, drain, recharge (refused without it)
+    // The flashlight: pickup, tip, key, drain, recharge (refused without it)
     [Fact]
     public void Flashlight()
     {
@@ -386,7 +387,7 @@ public class MainLevelTests1 : GameTest
         Clean();
     }
 
-    // Job 10: the screen cycles the code; the buttons step 1 to 9; the code opens the door, then the video and LEDchange with the frame
+    // The screen cycles the code; the buttons step 1 to 9; the code opens the door, then the video and LEDchange with the frame
     [Fact]
     public void FlashlightCode()
     {
@@ -426,7 +427,7 @@ public class MainLevelTests1 : GameTest
         Clean();
     }
 
-    // Job 10: after a load with the flashlight, LoadData shows the solved state
+    // After a load with the flashlight, LoadData shows the solved state
     [Fact]
     public void FlashlightCodeLoaded()
     {
@@ -461,7 +462,7 @@ public class MainLevelTests1 : GameTest
         Host.Step(1 / 120f);
     }
 
-    // Job 11: the gate switches light in turn and start slider one; each terminal button stops its slider only in the window; the fourth opens the doors
+    // The gate switches light in turn and start slider one; each terminal button stops its slider only in the window; the fourth opens the doors
     [Fact]
     public void TerminalGate()
     {
@@ -500,7 +501,7 @@ public class MainLevelTests1 : GameTest
         Clean();
     }
 
-    // Job 11: LoadData 3 to 6 (single switches), 1 (all on) and 2 (solved) restore each state
+    // LoadData 3 to 6 (single switches), 1 (all on) and 2 (solved) restore each state
     [Fact]
     public void TerminalGateLoaded()
     {

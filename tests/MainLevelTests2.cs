@@ -19,7 +19,7 @@ public class MainLevelTests2 : GameTest
     static MonsterChase Creature(Vector3 at) { creature.transform.position = at; Host.Step(0.1f); creature.SetActive(true); Host.Step(0.1f); return MonsterChase.Ins; }
     static DataManager D { get { return DataManager.Ins; } }
 
-    // Job 12: TR buttons in completion order, the purge, the wheels on endSeq, the lift and the level's end.
+    // TR buttons in completion order, the purge, the wheels on endSeq, the lift and the level's end.
     [Fact]
     public void FinalDoorsToLevelEnd()
     {
@@ -46,7 +46,7 @@ public class MainLevelTests2 : GameTest
         Clean();
     }
 
-    // Job 12: TR buttons refuse before all four rooms, a wrong order clears, a purge button counts once, wheels count only after the purge or port 10.
+    // TR buttons refuse before all four rooms, a wrong order clears, a purge button counts once, wheels count only after the purge or port 10.
     [Fact]
     public void FinalDoorsRefuseAndReset()
     {
@@ -70,7 +70,7 @@ public class MainLevelTests2 : GameTest
         Clean();
     }
 
-    // Job 12: without a purge and with data port 10 read, the wheels on nokillseq open the purge door and set NoKill.
+    // Without a purge and with data port 10 read, the wheels on nokillseq open the purge door and set NoKill.
     [Fact]
     public void NoKillSequenceOpensPurgeDoor()
     {
@@ -84,7 +84,7 @@ public class MainLevelTests2 : GameTest
         Clean();
     }
 
-    // Job 13: ports refuse without the tablet; the pickup; each port shows its page and counts once; all eleven give DataMine.
+    // Ports refuse without the tablet; the pickup; each port shows its page and counts once; all eleven give DataMine.
     [Fact]
     public void TabletAndDataPorts()
     {
@@ -110,7 +110,7 @@ public class MainLevelTests2 : GameTest
         Clean();
     }
 
-    // Job 14: each placebo button counts once, all three give PButtons; after a load the pressed ones stay off.
+    // Each placebo button counts once, all three give PButtons; after a load the pressed ones stay off.
     [Fact]
     public void PlaceboButtons()
     {
@@ -129,7 +129,7 @@ public class MainLevelTests2 : GameTest
         Assert.True(D._pButtons && PbuttonsManager.Ins.pressed[2]);
         Clean();
     }
-    // Job 15: the HelperSphere pickup, sending the helper, and NavCheck 1, 2, 3 in order opening the nav door once.
+    // The HelperSphere pickup, sending the helper, and NavCheck 1, 2, 3 in order opening the nav door once.
     [Fact]
     public void NavHelperOpensNavDoor()
     {
@@ -158,7 +158,7 @@ public class MainLevelTests2 : GameTest
         Clean();
     }
 
-    // Job 16: the easter egg wheels on the code open the secret and set its achievement.
+    // The easter egg wheels on the code open the secret and set its achievement.
     [Fact]
     public void EasterEggOpensSecret()
     {
@@ -172,7 +172,7 @@ public class MainLevelTests2 : GameTest
         Clean();
     }
 
-    // Job 17: a hide door opens, closes after 2.5 s, is usable again 2 s later; not while the creature sees the player.
+    // A hide door opens, closes after 2.5 s, is usable again 2 s later; not while the creature sees the player.
     [Fact]
     public void HideDoorCycle()
     {
@@ -194,7 +194,7 @@ public class MainLevelTests2 : GameTest
         Clean();
     }
 
-    // Jobs 17, 18: near a hiding spot with the player hidden the creature searches; leaving then starts the pre-death (crouched 3, standing 4).
+    // Near a hiding spot with the player hidden the creature searches; leaving then starts the pre-death (crouched 3, standing 4).
     [Theory]
     [InlineData(true, 1)]
     [InlineData(false, 2)]
@@ -217,7 +217,7 @@ public class MainLevelTests2 : GameTest
         Clean();
     }
 
-    // Job 18: the creature walks node to node; seen (no wall, under 3 apart in height, not hiding) it chases and counts; out of sight the chase ends after 10 s.
+    // The creature walks node to node; seen (no wall, under 3 apart in height, not hiding) it chases and counts; out of sight the chase ends after 10 s.
     [Fact]
     public void CreatureWandersChasesAndGivesUp()
     {
@@ -257,7 +257,7 @@ public class MainLevelTests2 : GameTest
         Clean();
     }
 
-    // Job 18: reaching the player starts the death once: PreDeath 1 (attack) facing it, 2 (jump scare) from behind.
+    // Reaching the player starts the death once: PreDeath 1 (attack) facing it, 2 (jump scare) from behind.
     [Theory]
     [InlineData(true, "Attack")]
     [InlineData(false, "Jump")]
@@ -281,7 +281,7 @@ public class MainLevelTests2 : GameTest
         Clean();
     }
 
-    // Job 18: big-head mode, the sound events, the camera-helper event and the overdraw material.
+    // Big-head mode, the sound events, the camera-helper event and the overdraw material.
     [Fact]
     public void CreatureBigHeadAndEvents()
     {
@@ -304,7 +304,7 @@ public class MainLevelTests2 : GameTest
         Clean();
     }
 
-    // Job 19: the collar runs down from full, warns below 60 s, and kills once at zero.
+    // The collar runs down from full, warns below 60 s, and kills once at zero.
     [Fact]
     public void CollarRunsOutAndKills()
     {
@@ -322,7 +322,7 @@ public class MainLevelTests2 : GameTest
         Clean();
     }
 
-    // Job 20: Escape or the controller's start button pauses everything; the panel's resume undoes it.
+    // Escape or the controller's start button pauses everything; the panel's resume undoes it.
     [Theory]
     [InlineData(KeyCode.Escape)]
     [InlineData(KeyCode.JoystickButton7)]
@@ -344,7 +344,7 @@ public class MainLevelTests2 : GameTest
         Clean();
     }
 
-    // Job 20: the options and key-bind panels open and close from the pause panel.
+    // The options and key-bind panels open and close from the pause panel.
     [Fact]
     public void PausePanelsOpenAndClose()
     {
@@ -366,7 +366,7 @@ public class MainLevelTests2 : GameTest
         Clean();
     }
 
-    // Job 20: losing focus pauses, except while dying (refocus then restores time).
+    // Losing focus pauses, except while dying (refocus then restores time).
     [Fact]
     public void FocusLossPausesUnlessDying()
     {
@@ -385,7 +385,7 @@ public class MainLevelTests2 : GameTest
         Clean();
     }
 
-    // Job 20: CamFade to black and back (with the volume); the run tip shows once.
+    // CamFade to black and back (with the volume); the run tip shows once.
     [Fact]
     public void CamFadeAndRunTipOnce()
     {
@@ -409,7 +409,7 @@ public class MainLevelTests2 : GameTest
         Clean();
     }
 
-    // Job 21: a use on an "Animate" thing steps its parent's animation and swaps its layer for 2 s; OpenDoors; ActionTime("ControlRelease").
+    // A use on an "Animate" thing steps its parent's animation and swaps its layer for 2 s; OpenDoors; ActionTime("ControlRelease").
     [Fact]
     public void WorldAnimDoorsAndControlRelease()
     {
@@ -434,7 +434,7 @@ public class MainLevelTests2 : GameTest
         Clean();
     }
 
-    // Job 21: the vent effect fires at most once per cooldown.
+    // The vent effect fires at most once per cooldown.
     [Fact]
     public void VentEffectOncePerCooldown()
     {
@@ -460,7 +460,7 @@ public class MainLevelTests2 : GameTest
         Clean();
     }
 
-    // Job 21: the interpolated object is drawn between its last two fixed-step poses.
+    // The interpolated object is drawn between its last two fixed-step poses.
     [Fact]
     public void InterpolatedTransformSmoothsFixedSteps()
     {
@@ -472,7 +472,7 @@ public class MainLevelTests2 : GameTest
         Clean();
     }
 
-    // Job 21: the text swap after 4 s, the resolution, and the teleport checks without effect.
+    // The text swap after 4 s, the resolution, and the teleport checks without effect.
     [Fact]
     public void SmallScenePieces()
     {

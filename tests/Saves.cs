@@ -18,7 +18,7 @@ public class Saves : TitleTest
 
     public Saves() { SteamUserStats.ResetAllStats(true); }
 
-    [Fact] // job 9
+    [Fact]
     public void BioReadSaveIsRestoredOnContinue()
     {
         Level(); Host.Step();
@@ -70,7 +70,7 @@ public class Saves : TitleTest
         Clean();
     }
 
-    [Fact] // job 9: no save, no load; a save outside scene 3 holds only the general block
+    [Fact] // no save, no load; a save outside scene 3 holds only the general block
     public void NoSaveLoadsNothingAndOtherScenesSaveTheGeneralBlock()
     {
         Level(); Host.Step();
@@ -82,7 +82,7 @@ public class Saves : TitleTest
         Clean();
     }
 
-    [Fact] // job 10 (no Clean: the title's read of the "twitch" root trips over issue 10's password slip)
+    [Fact]
     public void DeathEndsTheRunAndGoesToTheTitle()
     {
         Level(); Host.Run(1, 0.1f);

@@ -9,7 +9,7 @@ public class Settings : TitleTest
     SavedSettings File() => JsonUtility.FromJson<SavedSettings>(System.IO.File.ReadAllText(Path.Combine(data, "GameSettings.json")));
     static ColorGradingModel.LinearWheelsSettings Wheels(Camera c) => c.GetComponent<PostProcessingBehaviour>().profile.colorGrading.settings.colorWheels.linear;
 
-    [Fact] // job 6, with issue 11's slip 1 (renderCam keeps its own grading)
+    [Fact] // gamma included: renderCam keeps its own grading
     public void TitleOptionsWriteDefaultsAndApplyEachControl()
     {
         Screen.SetResolution(1600, 900, true); // the desktop's size, not the last mode
@@ -60,7 +60,7 @@ public class Settings : TitleTest
         Clean();
     }
 
-    [Fact] // job 6: a later enable loads the file into the controls and the run; Reset Tutorial saves the cleared flag
+    [Fact] // a later enable loads the file into the controls and the run; Reset Tutorial saves the cleared flag
     public void TitleOptionsLoadTheFileAndResetTheTutorial()
     {
         Title();
@@ -86,7 +86,7 @@ public class Settings : TitleTest
         Clean();
     }
 
-    [Fact] // job 7
+    [Fact]
     public void InGameOptionsFromThePauseMenu()
     {
         Boot("main", 3, MainLevel.Build); Host.Run(1, 0.1f);

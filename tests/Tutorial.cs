@@ -95,7 +95,7 @@ public class Tutorial : GameTest
     static void Near(Vector3 a, Vector3 b) { Assert.True(Vector3.Distance(a, b) < 1e-3f, a + " != " + b); }
     static bool Achieved(string name) { SteamUserStats.GetAchievement(name, out bool a); return a; }
 
-    [Fact] // job 1: the opening cutscene, its captions, control back, the pod door and the movement hint
+    [Fact] // the opening cutscene, its captions, control back, the pod door and the movement hint
     public void OpeningHandsControlBackAndOpensThePod()
     {
         Open();
@@ -123,7 +123,7 @@ public class Tutorial : GameTest
         Clean();
     }
 
-    [Fact] // job 2: a key skips the cutscene; later keys do nothing
+    [Fact] // a key skips the cutscene; later keys do nothing
     public void KeySkipsTheCutsceneOnce()
     {
         Open();
@@ -149,7 +149,7 @@ public class Tutorial : GameTest
         Clean();
     }
 
-    [Fact] // job 3: the pod, the collar sequence and CollarReset readying the health checker
+    [Fact] // the pod, the collar sequence and CollarReset readying the health checker
     public void PodFitsTheCollarAndReadiesTheHealthCheck()
     {
         Skip();
@@ -178,7 +178,7 @@ public class Tutorial : GameTest
         Clean();
     }
 
-    [Fact] // job 4: Use on the health checker raises the entry door
+    [Fact] // Use on the health checker raises the entry door
     public void HealthCheckOpensTheEntryDoor()
     {
         ToHealth();
@@ -191,7 +191,7 @@ public class Tutorial : GameTest
         Clean();
     }
 
-    [Fact] // job 5: the test room's switches, sliders and doors
+    [Fact] // the test room's switches, sliders and doors
     public void TestRoomRunsEachSwitch()
     {
         ToRoom();
@@ -236,7 +236,7 @@ public class Tutorial : GameTest
         Clean();
     }
 
-    [Fact] // job 5's rules: sliders refuse until PuzzlesOn; TermOn's lines come once
+    [Fact] // rules: sliders refuse until PuzzlesOn; TermOn's lines come once
     public void SlidersWaitForPowerAndTermOnSpeaksOnce()
     {
         Skip();
@@ -254,7 +254,7 @@ public class Tutorial : GameTest
         Clean();
     }
 
-    [Fact] // job 6: the crouch hint when the tunnel door stays shut for 10 s
+    [Fact] // the crouch hint when the tunnel door stays shut for 10 s
     public void CrouchHintShowsThenFades()
     {
         ToRoom();
@@ -268,7 +268,7 @@ public class Tutorial : GameTest
         Clean();
     }
 
-    [Fact] // job 7: the hall opens the elevator; EnterGame completes the tutorial and loads LoadMain
+    [Fact] // the hall opens the elevator; EnterGame completes the tutorial and loads LoadMain
     public void ElevatorCompletesTheTutorial()
     {
         ToRoom();
@@ -302,7 +302,7 @@ public class Tutorial : GameTest
         Clean();
     }
 
-    [Fact] // job 7: levelJump goes straight to LoadMain, marking the tutorial complete
+    [Fact] // levelJump goes straight to LoadMain, marking the tutorial complete
     public void LevelJumpLoadsMainMarkedComplete()
     {
         Skip();
@@ -314,7 +314,7 @@ public class Tutorial : GameTest
         Clean();
     }
 
-    [Fact] // job 8: Use needs a hit within 3 units, the lockout over and canCast
+    [Fact] // Use needs a hit within 3 units, the lockout over and canCast
     public void UseNeedsAHitTheLockoutOverAndCanCast()
     {
         Skip();

@@ -76,7 +76,7 @@ public class Twitch : GameTest
     void Heard(Viewer v) { Until(() => { Say(v, "hi"); return heard.Count > 0; }); }
     static bool Usable(twitchIntegrate t) { return t.channel.interactable && t.auth.interactable && t.connect.interactable && t.fivetoTen.interactable && t.tentoFifteen.interactable; }
 
-    [Fact] // job 1: setup on the title
+    [Fact] // setup on the title
     public void Setup()
     {
         twitchIntegrate t = Title(() =>
@@ -108,7 +108,7 @@ public class Twitch : GameTest
         Clean();
     }
 
-    [Fact] // job 2: connection, a refused one, and the title reading the settings back
+    [Fact] // connection, a refused one, and the title reading the settings back
     public void Connection()
     {
         Viewer v = SetUp();
@@ -126,7 +126,7 @@ public class Twitch : GameTest
         Clean();
     }
 
-    [Fact] // job 4: chat commands on the sample grid
+    [Fact] // chat commands on the sample grid
     public void Commands()
     {
         PT_SampleCommand cmd = null; PT_SampleGameplay g = null;
@@ -178,7 +178,7 @@ public class Twitch : GameTest
         Clean();
     }
 
-    [Fact] // job 3: a poll after the interval chosen on the title, its vote rules, the next poll, a death announced
+    [Fact] // a poll after the interval chosen on the title, its vote rules, the next poll, a death announced
     public void Polls()
     {
         Viewer a = Level(), b = Join("b"), c = Join("c"), d = Join("d");
@@ -209,7 +209,7 @@ public class Twitch : GameTest
         Clean();
     }
 
-    [Fact] // job 3 rules: questions needing the flashlight, the creature or an unearned achievement fall back; no votes is a tie
+    [Fact] // rules: questions needing the flashlight, the creature or an unearned achievement fall back; no votes is a tie
     public void PollFallbacks()
     {
         Viewer v = Level(10000);
@@ -224,7 +224,7 @@ public class Twitch : GameTest
         Clean();
     }
 
-    [Theory] // job 3: each poll type's two outcomes (second command first), then what lasts wears off; hearing also before the creature is out
+    [Theory] // each poll type's two outcomes (second command first), then what lasts wears off; hearing also before the creature is out
     [InlineData(1, "power will be set to 10%!", "color will change to red")]
     [InlineData(2, "to full time!", "to 2 minutes!")]
     [InlineData(3, "will not be charged!", "will be charged!")]
