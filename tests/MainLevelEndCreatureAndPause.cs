@@ -6,7 +6,9 @@ using Xunit;
 using static Scenes;
 using static MainLevel;
 
-public class MainLevelTests2 : GameTest
+/// <summary>The main level's end (final doors, purge, lift), its extras (data ports, placebo buttons, nav helper,
+/// easter egg), hiding and the creature, the collar, pause and the small pieces.</summary>
+public class MainLevelEndCreatureAndPause : GameTest
 {
     class Mover : MonoBehaviour { void FixedUpdate() { transform.position += Vector3.right; } }
 

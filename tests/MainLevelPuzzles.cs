@@ -8,7 +8,7 @@ using static MainLevel;
 
 /// <summary>The main level's arrival, use, bio-reads and puzzles: the main door, the testing rooms, the pressure
 /// valves, the key card, the red cubes, the flashlight and the terminal gate.</summary>
-public class MainLevelTests1 : GameTest
+public class MainLevelPuzzles : GameTest
 {
     static void Begin() { Boot("main", 3, Build); Host.Step(); }
     static GameObject F(string name) { return GameObject.Find(name); }
