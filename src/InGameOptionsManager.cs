@@ -113,7 +113,7 @@ public class InGameOptionsManager : MonoBehaviour
                 // even when the refresh rates differ.
                 if (resolutions[i].width == current.width && resolutions[i].height == current.height)
                 {
-                    resolutionDropdown.value = resolutionDropdown.value = savedSettings.resolutionIndex = i;
+                    resolutionDropdown.value = savedSettings.resolutionIndex = i;
                 }
 
             }
