@@ -1,4 +1,4 @@
-// Stand-in for Twitch's chat server (IRC on this machine), used to try the game's Twitch jobs.
+// Stand-in for Twitch's chat server (IRC on this machine), used to try the game's Twitch integration.
 using System;
 using System.Threading;
 
