@@ -250,15 +250,15 @@ public class InGameOptionsManager : MonoBehaviour
     {
         // ColorGradingModel.Settings is a struct, so it is copied, edited and assigned back;
         // editing it in place would have no effect.
-        UnityEngine.PostProcessing.ColorGradingModel.Settings tempSetting = mainCam.GetComponent<UnityEngine.PostProcessing.PostProcessingBehaviour>().profile.colorGrading.settings;
-        tempSetting.colorWheels.linear.gamma.a = gammaSlider.value;
-        mainCam.GetComponent<UnityEngine.PostProcessing.PostProcessingBehaviour>().profile.colorGrading.settings = tempSetting;
+        UnityEngine.PostProcessing.ColorGradingModel.Settings mainGrading = mainCam.GetComponent<UnityEngine.PostProcessing.PostProcessingBehaviour>().profile.colorGrading.settings;
+        mainGrading.colorWheels.linear.gamma.a = gammaSlider.value;
+        mainCam.GetComponent<UnityEngine.PostProcessing.PostProcessingBehaviour>().profile.colorGrading.settings = mainGrading;
 
-        UnityEngine.PostProcessing.ColorGradingModel.Settings tempSetting1 = profileMenu.colorGrading.settings;
+        UnityEngine.PostProcessing.ColorGradingModel.Settings profileGrading = profileMenu.colorGrading.settings;
         // The menu and game profiles get the same settings, so gamma matches in both.
-        tempSetting1.colorWheels.linear.gamma.a = savedSettings.gammaSetting = gammaSlider.value;
-        profileMenu.colorGrading.settings = tempSetting1;
-        profileGame.colorGrading.settings = tempSetting1;
+        profileGrading.colorWheels.linear.gamma.a = savedSettings.gammaSetting = gammaSlider.value;
+        profileMenu.colorGrading.settings = profileGrading;
+        profileGame.colorGrading.settings = profileGrading;
 
     }
 

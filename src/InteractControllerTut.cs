@@ -72,14 +72,14 @@ public class InteractControllerTut : MonoBehaviour
 
     void RayCheck()
     {
-        Image CHA = crosshair.GetComponent<Image>();
+        Image rayImg = crosshair.GetComponent<Image>();
         RaycastHit hit;
         // Viewport (0.5, 0.5) is the screen centre, where the crosshair sits; the ray reaches 3
         // units.
         Ray ray = Camera.main.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0));
         if (Physics.Raycast(ray, out hit, 3, interactMask))
         {
-            CHA.sprite = activeCH;
+            rayImg.sprite = activeCH;
             interact = true;
 
             objectTag = hit.collider.tag;
@@ -90,7 +90,7 @@ public class InteractControllerTut : MonoBehaviour
         }
         else
         {
-            CHA.sprite = inactiveCH;
+            rayImg.sprite = inactiveCH;
             interact = false;
         }
     }

@@ -271,19 +271,19 @@ public class OptionsManager : MonoBehaviour
     /// </summary>
     public void OnGammeSlide()
     {
-        var col = mainCam.GetComponent<PostProcessingBehaviour>().profile.colorGrading.settings;
-        col.colorWheels.linear.gamma.a = gammaSlider.value;
-        mainCam.GetComponent<PostProcessingBehaviour>().profile.colorGrading.settings = col;
+        var mainGrading = mainCam.GetComponent<PostProcessingBehaviour>().profile.colorGrading.settings;
+        mainGrading.colorWheels.linear.gamma.a = gammaSlider.value;
+        mainCam.GetComponent<PostProcessingBehaviour>().profile.colorGrading.settings = mainGrading;
 
-       var col3 = renderCam.GetComponent<PostProcessingBehaviour>().profile.colorGrading.settings;
-        col3.colorWheels.linear.gamma.a = gammaSlider.value;
-        renderCam.GetComponent<PostProcessingBehaviour>().profile.colorGrading.settings = col3;
+       var renderGrading = renderCam.GetComponent<PostProcessingBehaviour>().profile.colorGrading.settings;
+        renderGrading.colorWheels.linear.gamma.a = gammaSlider.value;
+        renderCam.GetComponent<PostProcessingBehaviour>().profile.colorGrading.settings = renderGrading;
 
 
-        var col2 = profileMenu.colorGrading.settings;
-        col2.colorWheels.linear.gamma.a = savedSettings.gammaSetting = gammaSlider.value;
-         profileMenu.colorGrading.settings = col2;
-        profileGame.colorGrading.settings = col2;
+        var profileGrading = profileMenu.colorGrading.settings;
+        profileGrading.colorWheels.linear.gamma.a = savedSettings.gammaSetting = gammaSlider.value;
+         profileMenu.colorGrading.settings = profileGrading;
+        profileGame.colorGrading.settings = profileGrading;
 
 
 

@@ -194,11 +194,11 @@ public class SaveGame : MonoBehaviour
         // it must have been written with matching settings.
         if (QuickSaveRoot.Exists("twitch"))
         {
-            var reader3 = QuickSaveReader.Create("twitch", settings);
+            var twitchReader = QuickSaveReader.Create("twitch", settings);
 
-            DataManager.Ins.twitchauth = reader3.Read<string>("twitchauth");
-            DataManager.Ins.twitchchannel = reader3.Read<string>("twitchchannel");
-            DataManager.Ins.twitchname = reader3.Read<string>("twitchname");
+            DataManager.Ins.twitchauth = twitchReader.Read<string>("twitchauth");
+            DataManager.Ins.twitchchannel = twitchReader.Read<string>("twitchchannel");
+            DataManager.Ins.twitchname = twitchReader.Read<string>("twitchname");
         }
 
         if (QuickSaveRoot.Exists("Elog"))
